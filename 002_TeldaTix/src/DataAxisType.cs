@@ -1,0 +1,11 @@
+namespace TeldaTix;
+
+/// <summary>
+/// Roles a data field can take on an axis.
+/// </summary>
+public enum DataAxisType
+{
+	Categorical,
+	Series,
+	Slicer
+}

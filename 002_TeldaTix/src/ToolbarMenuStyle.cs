@@ -1,0 +1,10 @@
+namespace TeldaTix;
+
+/// <summary>
+/// How toolbar commands are laid out.
+/// </summary>
+public enum ToolbarMenuStyle
+{
+	Menu,
+	Table
+}
