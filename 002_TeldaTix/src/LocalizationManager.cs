@@ -19,7 +19,7 @@ namespace TeldaTix
 	/// Class allows localize given forms.
 	/// </summary>
 	[TypeConverter(typeof(NoNameExpandableObjectConverter))]
-	public class LocalizationManager
+	public class LocalizationManager : IDisposable
 	{
 		private bool _enabled = false;
 
@@ -845,6 +845,31 @@ namespace TeldaTix
 			{
 				LoadControl(ctrl);
 			}
+		}
+
+		/// <summary>
+		/// Saves the localizable element of an object that is not a Control, such as an OlapManager.
+		/// </summary>
+		/// <param name="parentElement">Parent element where the object's element must be saved.</param>
+		/// <param name="control">Object to save; null or an ignored type writes nothing.</param>
+		public void SaveLocalization(XmlElement parentElement, object control)
+		{
+			if (control == null || _ignoreTypes.Contains(control.GetType()))
+				return;
+			SaveControlElement(parentElement, control);
+		}
+
+		/// <summary>
+		/// Clears the registered controls and the lists merged from their parameters.
+		/// </summary>
+		public void Dispose()
+		{
+			_localizableControlList.Clear();
+			_controlClassNameList.Clear();
+			_propertyToSaveLoadCustom.Clear();
+			_propertyToIgnoreCustom.Clear();
+			_ignoreTypes.Clear();
+			_expandablePropertyNames.Clear();
 		}
 
 		internal XmlElement SaveControlElement(XmlElement parent, object propertyObject)

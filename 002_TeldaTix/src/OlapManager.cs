@@ -11,6 +11,7 @@ using Dundas.Olap.Data;
 using System.Collections.Generic;
 using TeldaTix;
 using Tuple = Dundas.Olap.Data.Tuple;
+using Data = Dundas.Olap.Data;
 
 namespace TeldaTix
 {

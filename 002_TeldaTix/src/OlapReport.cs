@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Globalization;
 using Dundas.Olap;
+using Data = Dundas.Olap.Data;
 
 namespace TeldaTix
 {

@@ -5,6 +5,7 @@ namespace TeldaTix;
 /// </summary>
 public enum ToolbarMenuStyle
 {
+	Default,
 	Menu,
 	Table
 }

@@ -103,6 +103,7 @@ namespace Dundas.Olap.Data.Adomd
         {
             // Deserialize all fields from serialization info.
             this._connectionString = (string) info.GetValue( "connectionString", typeof( string ) );
+            this._MdxQueryBuilder = new MdxQueryBuilder( this.SupportsMultipleSlicerMemberSelection );
         }
 
         #endregion Constructors
@@ -214,7 +215,7 @@ namespace Dundas.Olap.Data.Adomd
                         // The catalog is detached from the connection before its COM reference is
                         // released.
                         this._ADOMDCatalog.ActiveConnection = null;
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject( this._ADOMDCatalog );
+                        ReleaseComObject( this._ADOMDCatalog );
                         // Nulling the field makes the next Connect create a fresh catalog.
                         this._ADOMDCatalog = null;
                     }
@@ -226,19 +227,29 @@ namespace Dundas.Olap.Data.Adomd
                         // reference is released.
                         if( this._ADOMDResultCellSetObject.State != (int)ADODB.ObjectStateEnum.adStateClosed )
                             this._ADOMDResultCellSetObject.Close();
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject( this._ADOMDResultCellSetObject );
+                        ReleaseComObject( this._ADOMDResultCellSetObject );
                         // Cleared so that ExecuteCellSet and a later Disconnect do not touch the
                         // released object.
                         this._ADOMDResultCellSetObject = null;
                     }
 
                     // Release current ADODB connection.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject( this._ADODBConnection );
+                    ReleaseComObject( this._ADODBConnection );
                     // With the field null, CheckConnection sees no connection and Connect builds a
                     // new one.
                     this._ADODBConnection = null;
                 }
             }
+        }
+
+        /// <summary>
+        /// Releases a COM object. Objects that are not COM objects need no release.
+        /// </summary>
+        /// <param name="comObject">Object to release.</param>
+        private static void ReleaseComObject( object comObject )
+        {
+            if( System.Runtime.InteropServices.Marshal.IsComObject( comObject ) )
+                System.Runtime.InteropServices.Marshal.ReleaseComObject( comObject );
         }
 
         /// <summary>
@@ -349,7 +360,7 @@ namespace Dundas.Olap.Data.Adomd
                         conn.Close();
                         // Releasing the surplus connection's COM reference right away avoids
                         // leaving it for finalization.
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(conn);
+                        ReleaseComObject( conn );
                     }
                 } 
             }           
@@ -1097,6 +1108,76 @@ namespace Dundas.Olap.Data.Adomd
             // All connection handling and cellset management happen in the text overload.
             return ExecuteCellSet(cubeName, nonEmptyCellsOnly, commandText);		
             
+        }
+
+        /// <summary>
+        /// Executes a query built from the descriptors, drops the tuples whose drilled down members
+        /// hang under a tuple that is not expanded, and keeps the requested page of each axis.
+        /// </summary>
+        /// <param name="cubeName">Cube name</param>
+        /// <param name="cubeDataSchema">Cube data schema.</param>
+        /// <param name="nonEmptyCellsOnly">Indicates if only non empty cells needs to be returned.</param>
+        /// <param name="requestedAxes">List of requested axes descriptors.</param>
+        /// <param name="slicerAxis">Slicer descriptor.</param>
+        /// <param name="paging">Page size and index of the categorical (first) and series (second) axes.</param>
+        /// <param name="expandedTuples">Unique strings of the expanded tuples.</param>
+        /// <returns>A CellSet which represents the result of the query.</returns>
+        public virtual CellSet ExecuteCellSet( string cubeName, CubeDataSchema cubeDataSchema, bool nonEmptyCellsOnly, AxisDescriptorCollection requestedAxes, AxisDescriptor slicerAxis, CellSetPaging paging, ArrayList expandedTuples )
+        {
+            CellSet cellSet = ExecuteCellSet( cubeName, cubeDataSchema, nonEmptyCellsOnly, requestedAxes, slicerAxis );
+
+            // Cellset axes come back in the order of the requested axes.
+            ArrayList axisDescriptors = new ArrayList();
+            foreach( AxisDescriptor axisDescriptor in requestedAxes )
+                axisDescriptors.Add( axisDescriptor );
+
+            int axisIndex = 0;
+            foreach( Axis axis in cellSet.Axes )
+            {
+                AxisDescriptor axisDescriptor = (AxisDescriptor)axisDescriptors[ axisIndex ];
+                int pageSize = ( axisIndex == 0 ) ? paging.CategoricalPageSize : ( axisIndex == 1 ) ? paging.SeriesPageSize : 0;
+                int pageIndex = ( axisIndex == 0 ) ? paging.CategoricalPageIndex : paging.SeriesPageIndex;
+
+                ArrayList visibleTuples = new ArrayList();
+                foreach( Tuple tuple in axis.TupleSet )
+                {
+                    if( this.IsTupleVisible( tuple, axisDescriptor, expandedTuples ) )
+                        visibleTuples.Add( tuple );
+                }
+
+                axis.TupleSet.Clear();
+                for( int i = 0; i < visibleTuples.Count; i++ )
+                {
+                    if( pageSize == 0 || i / pageSize == pageIndex )
+                        axis.TupleSet.Add( (Tuple)visibleTuples[ i ] );
+                }
+                axisIndex++;
+            }
+            return cellSet;
+        }
+
+        /// <summary>
+        /// A tuple member whose parent is listed in the same dimension descriptor was brought in by a
+        /// drill down; it is visible only when the members before it followed by that parent form
+        /// an expanded tuple.
+        /// </summary>
+        private bool IsTupleVisible( Tuple tuple, AxisDescriptor axisDescriptor, ArrayList expandedTuples )
+        {
+            string path = string.Empty;
+            for( int i = 0; i < tuple.Members.Count && i < axisDescriptor.Dimensions.Count; i++ )
+            {
+                Member parent = this.GetParentMember( tuple.Members[ i ] );
+                if( parent != null && !expandedTuples.Contains( path + parent.UniqueName ) )
+                {
+                    foreach( DimensionMemberDescriptor memberDescriptor in axisDescriptor.Dimensions[ i ].Members )
+                    {
+                        if( memberDescriptor.MemberUniqueName == parent.UniqueName )
+                            return false;
+                    }
+                }
+                path += tuple.Members[ i ].UniqueName;
+            }
+            return true;
         }
 
         /// <summary>

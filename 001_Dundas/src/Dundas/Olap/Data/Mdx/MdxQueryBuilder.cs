@@ -193,14 +193,14 @@ namespace Dundas.Olap.Data.Mdx
 						// Simple comparisons test the measure's current member against FilterValue
 						// using the operator from GenerateMdxCondition, for example ">" followed
 						// by " 100".
-						cmdExpression = cmdExpression + ", (" + GenerateMdxMemberName(memberSortingAndFiltering.FilterMeasure) + ".currentmember";
+						cmdExpression = cmdExpression + ", (" + GenerateMdxMemberName(memberSortingAndFiltering.FilterMeasure) + ".currentmember)";
 						cmdExpression += this.GenerateMdxCondition(memberSortingAndFiltering.FilterCondition);
 						cmdExpression = cmdExpression + " " + memberSortingAndFiltering.FilterValue.ToString();
 					}
 					else
 					{
 
-						cmdExpression = cmdExpression + ", (" + GenerateMdxMemberName(memberSortingAndFiltering.FilterMeasure) + ".currentmember";
+						cmdExpression = cmdExpression + ", (" + GenerateMdxMemberName(memberSortingAndFiltering.FilterMeasure) + ".currentmember)";
 
 						// In and Out are expanded into two comparisons. With In, FilterValue 10
 						// and FilterValue2 20, the test is ">= 10 AND <= 20". With Out, the same
@@ -210,7 +210,7 @@ namespace Dundas.Olap.Data.Mdx
 						cmdExpression = cmdExpression + " " + memberSortingAndFiltering.FilterValue.ToString();
 						string mdxLogicalCondition = (memberSortingAndFiltering.FilterCondition == FilterCondition.In) ? " AND " : " OR ";
 
-						cmdExpression = cmdExpression + mdxLogicalCondition + "(" + GenerateMdxMemberName(memberSortingAndFiltering.FilterMeasure) + ".currentmember";
+						cmdExpression = cmdExpression + mdxLogicalCondition + "(" + GenerateMdxMemberName(memberSortingAndFiltering.FilterMeasure) + ".currentmember)";
 						filterCondition = (memberSortingAndFiltering.FilterCondition == FilterCondition.In) ? FilterCondition.LessThanOrEqual : FilterCondition.GreatherThan;
 						cmdExpression += this.GenerateMdxCondition(filterCondition);
 						cmdExpression = cmdExpression + " " + memberSortingAndFiltering.FilterValue2.ToString();
@@ -252,7 +252,7 @@ namespace Dundas.Olap.Data.Mdx
 				if (memberSortingAndFiltering.SortOrder != MemberSortOrder.None && memberSortingAndFiltering.SortMeasure.Length > 0)
 				{
 					cmdExpression = "ORDER(" + axisMdx;
-					cmdExpression = cmdExpression + ", (" + GenerateMdxMemberName(memberSortingAndFiltering.SortMeasure) + ".currentmember";
+					cmdExpression = cmdExpression + ", (" + GenerateMdxMemberName(memberSortingAndFiltering.SortMeasure) + ".currentmember)";
 					cmdExpression = cmdExpression + ", " + this.GenerateMdxSortOrder(memberSortingAndFiltering);
 
 					cmdExpression += ")";
@@ -388,7 +388,7 @@ namespace Dundas.Olap.Data.Mdx
 		private string GenerateMdxAxisExpression(AxisDescriptor axisDescriptor)
 		{
 			// A single dimension yields its own text unchanged. Several dimensions are nested so
-			// that each dimension except the last opens a "(select(" wrapper around the ones after
+			// that each dimension except the last opens a "CrossJoin(" wrapper around the ones after
 			// it.
 			string axisMdx = string.Empty;
 
@@ -430,16 +430,14 @@ namespace Dundas.Olap.Data.Mdx
 
 
 
-					string mdxTopBottomOverride = "CurrentMember.PreviousSibling   on " + GetMdxForDimensionDescriptor(topBottomDimension, false);
-					mdxTopBottomOverride += " FOR DYNAMIC " + this.GenerateMdxDimensionName(topBottomDimension) + " ON a1";
+					// Generate repeats the limit for each member of the second-to-last dimension's set.
+					string mdxTopBottomOverride = "Generate(" + GetMdxForDimensionDescriptor(topBottomDimension, false);
+					mdxTopBottomOverride += ", CrossJoin({" + this.GenerateMdxDimensionName(topBottomDimension) + ".CurrentMember}, ";
 					mdxTopBottomOverride += this.GenerateMdxTopBottomOperation(axisDescriptor.SortingAndFiltering.FilterTopBottomType, axisDescriptor.SortingAndFiltering.FilterTopBottomValueType);
 					mdxTopBottomOverride += "(" + GetMdxForDimensionDescriptor(lastDimension, false);
 					mdxTopBottomOverride += ", " + axisDescriptor.SortingAndFiltering.FilterTopBottomValue.ToString();
-					mdxTopBottomOverride += ", (" + this.GenerateMdxDimensionName(topBottomDimension) + ".currentmember ";
-					mdxTopBottomOverride += this.GenerateMdxMemberName(axisDescriptor.SortingAndFiltering.FilterTopBottomMeasure) + ")";
-
-
-					mdxTopBottomOverride += "ON a1";
+					mdxTopBottomOverride += ", (" + this.GenerateMdxDimensionName(topBottomDimension) + ".CurrentMember, ";
+					mdxTopBottomOverride += this.GenerateMdxMemberName(axisDescriptor.SortingAndFiltering.FilterTopBottomMeasure) + "))))";
 
 
 					int dimensionCount = 0;
@@ -454,7 +452,7 @@ namespace Dundas.Olap.Data.Mdx
 							break;
 						}
 
-						axisMdx += "(select(" + GetMdxForDimensionDescriptor(dimensionDescriptor, false) + ", ";
+						axisMdx += "CrossJoin(" + GetMdxForDimensionDescriptor(dimensionDescriptor, false) + ", ";
 
 						dimensionCount++;
 					}
@@ -481,7 +479,7 @@ namespace Dundas.Olap.Data.Mdx
 					// bare.
 					if (dimensionCount2 < axisDescriptor.Dimensions.Count - 1)
 					{
-						axisMdx += "(select(" + GetMdxForDimensionDescriptor(dimensionDescriptor, false) + ", ";
+						axisMdx += "CrossJoin(" + GetMdxForDimensionDescriptor(dimensionDescriptor, false) + ", ";
 					}
 					else
 					{
@@ -522,9 +520,9 @@ namespace Dundas.Olap.Data.Mdx
 		private string GenerateMdxSortOrder(MemberSortingAndFiltering memberSortingAndFiltering)
 		{
 
-			// Ascending gives ASC, or BASC when the sort breaks the hierarchy. Any other order
-			// falls through to DESC or BDESC. The None case is screened out by the caller.
-			if (memberSortingAndFiltering.SortOrder == MemberSortOrder.Ascending)
+			// Ascending and BreakHierarchyAsc give ASC, or BASC when the sort breaks the hierarchy.
+			// Any other order falls through to DESC or BDESC. The None case is screened out by the caller.
+			if (memberSortingAndFiltering.SortOrder == MemberSortOrder.Ascending || memberSortingAndFiltering.SortOrder == MemberSortOrder.BreakHierarchyAsc)
 			{
 
 				if (memberSortingAndFiltering.SortBreaksHierarchy)
