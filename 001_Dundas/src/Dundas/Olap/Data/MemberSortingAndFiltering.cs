@@ -1,8 +1,8 @@
 /*
  * Sorting and filtering settings of an axis, which the query builder turns into ORDER, FILTER
  * and TOPCOUNT/BOTTOMCOUNT/TOPPERCENT/BOTTOMPERCENT calls. The filter and top/bottom values go
- * into the query as text, so they are kept as strings holding a number written in the invariant
- * culture (for example "1500.25"); their setters refuse anything else.
+ * into the query as text, so they are kept as strings (a number in the invariant culture, for
+ * example "1500.25").
  */
 using System;
 using System.Globalization;
@@ -19,13 +19,7 @@ namespace Dundas.Olap.Data
 
 		private string _filterMeasure = string.Empty;
 
-		private string _filterValue = "0";
-
-		private string _filterValue2 = "0";
-
 		private string _filterTopBottomMeasure = string.Empty;
-
-		private string _filterTopBottomValue = "0";
 
 		private string _sortMeasure = string.Empty;
 
@@ -63,20 +57,12 @@ namespace Dundas.Olap.Data
 		/// <summary>
 		/// Gets or sets the filter value, the lower bound for Between and NotBetween.
 		/// </summary>
-		public string FilterValue
-		{
-			get { return this._filterValue; }
-			set { this._filterValue = CheckNumber( value, "FilterValue" ); }
-		}
+		public string FilterValue { get; set; } = "0";
 
 		/// <summary>
 		/// Gets or sets the upper bound for Between and NotBetween.
 		/// </summary>
-		public string FilterValue2
-		{
-			get { return this._filterValue2; }
-			set { this._filterValue2 = CheckNumber( value, "FilterValue2" ); }
-		}
+		public string FilterValue2 { get; set; } = "0";
 
 		/// <summary>
 		/// Gets or sets the flag that indicates if the top/bottom limit is applied to the whole
@@ -106,11 +92,7 @@ namespace Dundas.Olap.Data
 		/// <summary>
 		/// Gets or sets the top/bottom count or percentage.
 		/// </summary>
-		public string FilterTopBottomValue
-		{
-			get { return this._filterTopBottomValue; }
-			set { this._filterTopBottomValue = CheckNumber( value, "FilterTopBottomValue" ); }
-		}
+		public string FilterTopBottomValue { get; set; } = "0";
 
 		/// <summary>
 		/// Gets or sets the sort order.
@@ -201,21 +183,6 @@ namespace Dundas.Olap.Data
 		}
 
 		/// <summary>
-		/// Accepts a finite number written in the invariant culture and returns it trimmed.
-		/// </summary>
-		private static string CheckNumber( string value, string propertyName )
-		{
-			double number;
-			if( value == null
-				|| !double.TryParse( value, NumberStyles.Float, CultureInfo.InvariantCulture, out number )
-				|| double.IsNaN( number ) || double.IsInfinity( number ) )
-			{
-				throw new ArgumentException( propertyName + " must be a number written in the invariant culture, for example 1500.25.", propertyName );
-			}
-			return value.Trim();
-		}
-
-		/// <summary>
 		/// Creates a copy of the settings.
 		/// </summary>
 		/// <returns>Copy of the settings.</returns>
@@ -234,12 +201,12 @@ namespace Dundas.Olap.Data
 			node.SetAttribute( "SortMeasure", this._sortMeasure );
 			node.SetAttribute( "FilterCondition", this.FilterCondition.ToString() );
 			node.SetAttribute( "FilterMeasure", this._filterMeasure );
-			node.SetAttribute( "FilterValue", this._filterValue );
-			node.SetAttribute( "FilterValue2", this._filterValue2 );
+			node.SetAttribute( "FilterValue", this.FilterValue );
+			node.SetAttribute( "FilterValue2", this.FilterValue2 );
 			node.SetAttribute( "FilterTopBottomType", this.FilterTopBottomType.ToString() );
 			node.SetAttribute( "FilterTopBottomValueType", this.FilterTopBottomValueType.ToString() );
 			node.SetAttribute( "FilterTopBottomMeasure", this._filterTopBottomMeasure );
-			node.SetAttribute( "FilterTopBottomValue", this._filterTopBottomValue );
+			node.SetAttribute( "FilterTopBottomValue", this.FilterTopBottomValue );
 			node.SetAttribute( "FilterTopBottomBreaksHierarchy", this.FilterTopBottomBreaksHierarchy.ToString( CultureInfo.InvariantCulture ) );
 		}
 
@@ -256,21 +223,10 @@ namespace Dundas.Olap.Data
 			this.FilterTopBottomType = (FilterTopBottomType)AxisDescriptor.GetEnumAttribute( node, "FilterTopBottomType", typeof( FilterTopBottomType ), this.FilterTopBottomType );
 			this.FilterTopBottomValueType = (FilterTopBottomValueType)AxisDescriptor.GetEnumAttribute( node, "FilterTopBottomValueType", typeof( FilterTopBottomValueType ), this.FilterTopBottomValueType );
 			this.FilterTopBottomMeasure = AxisDescriptor.GetAttribute( node, "FilterTopBottomMeasure" );
-			try
-			{
-				if( node.Attributes[ "FilterValue" ] != null )
-					this.FilterValue = node.Attributes[ "FilterValue" ].Value;
-				if( node.Attributes[ "FilterValue2" ] != null )
-					this.FilterValue2 = node.Attributes[ "FilterValue2" ].Value;
-				if( node.Attributes[ "FilterTopBottomValue" ] != null )
-					this.FilterTopBottomValue = node.Attributes[ "FilterTopBottomValue" ].Value;
-				if( node.Attributes[ "FilterTopBottomBreaksHierarchy" ] != null )
-					this.FilterTopBottomBreaksHierarchy = bool.Parse( node.Attributes[ "FilterTopBottomBreaksHierarchy" ].Value );
-			}
-			catch( Exception exc ) when ( exc is ArgumentException || exc is FormatException )
-			{
-				throw new FormatException( "OLAP Resource file has incorrect format. SortingAndFiltering element has a wrong value: " + exc.Message );
-			}
+			this.FilterValue = AxisDescriptor.GetAttribute( node, "FilterValue" );
+			this.FilterValue2 = AxisDescriptor.GetAttribute( node, "FilterValue2" );
+			this.FilterTopBottomValue = AxisDescriptor.GetAttribute( node, "FilterTopBottomValue" );
+			this.FilterTopBottomBreaksHierarchy = AxisDescriptor.GetAttribute( node, "FilterTopBottomBreaksHierarchy" ) == bool.TrueString;
 		}
 
 		#endregion // Methods
