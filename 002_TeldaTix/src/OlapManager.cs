@@ -665,7 +665,7 @@ namespace TeldaTix
 
                                 // The parent of the removed member is looked up in the schema. It
                                 // is used to find which expanded tuple entry to drop.
-                                Member member = this.GetDataSchema().FindMemberByUniqueName(memberDescriptor.MemberUniqueName, false);
+                                Member member = this.GetDataSchema().FindMemberByUniqueName(memberDescriptor.MemberUniqueName, true);
 
                                 Member member2 = member.ParentMember;
 

@@ -98,28 +98,13 @@ namespace ADOMD
 
 		public string Description { get; internal set; }
 
-		public Dimensions Dimensions
+		public IEnumerable Dimensions
 		{
-			get { return new Dimensions( DimensionList ); }
+			get { return DimensionList; }
 		}
 
 		/// <summary>The dimension of type Measures, or null.</summary>
 		internal Dimension MeasuresDimension { get; set; }
-	}
-
-	public class Dimensions : IEnumerable
-	{
-		private readonly List<Dimension> _items;
-
-		internal Dimensions( List<Dimension> items )
-		{
-			_items = items;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _items.GetEnumerator();
-		}
 	}
 
 	public class Dimension
@@ -134,9 +119,9 @@ namespace ADOMD
 
 		public ADODB.Properties Properties { get; } = new ADODB.Properties();
 
-		public Hierarchies Hierarchies
+		public IEnumerable Hierarchies
 		{
-			get { return new Hierarchies( HierarchyList ); }
+			get { return HierarchyList; }
 		}
 
 		internal CubeDef Cube { get; set; }
@@ -145,21 +130,6 @@ namespace ADOMD
 		internal Hierarchy DefaultHierarchy
 		{
 			get { return HierarchyList[ 0 ]; }
-		}
-	}
-
-	public class Hierarchies : IEnumerable
-	{
-		private readonly List<Hierarchy> _items;
-
-		internal Hierarchies( List<Hierarchy> items )
-		{
-			_items = items;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _items.GetEnumerator();
 		}
 	}
 
@@ -179,9 +149,9 @@ namespace ADOMD
 
 		public ADODB.Properties Properties { get; } = new ADODB.Properties();
 
-		public Levels Levels
+		public IEnumerable Levels
 		{
-			get { return new Levels( LevelList ); }
+			get { return LevelList; }
 		}
 
 		internal Dimension Dimension { get; set; }
@@ -192,21 +162,6 @@ namespace ADOMD
 		internal Member AllMember
 		{
 			get { return LevelList.Count > 0 && LevelList[ 0 ].LevelType == 1 && Roots.Count == 1 ? Roots[ 0 ] : null; }
-		}
-	}
-
-	public class Levels : IEnumerable
-	{
-		private readonly List<Level> _items;
-
-		internal Levels( List<Level> items )
-		{
-			_items = items;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _items.GetEnumerator();
 		}
 	}
 
