@@ -322,29 +322,14 @@ namespace ADOMD
 			_axes = null;
 		}
 
-		public Axes Axes
+		public IEnumerable Axes
 		{
 			get
 			{
 				if ( _axes == null )
 					throw new InvalidOperationException( "The cellset is not open." );
-				return new Axes( _axes );
+				return _axes;
 			}
-		}
-	}
-
-	public class Axes : IEnumerable
-	{
-		private readonly List<Axis> _items;
-
-		internal Axes( List<Axis> items )
-		{
-			_items = items;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _items.GetEnumerator();
 		}
 	}
 
@@ -360,24 +345,9 @@ namespace ADOMD
 
 		public string Name { get; private set; }
 
-		public Positions Positions
+		public IEnumerable Positions
 		{
-			get { return new Positions( PositionList ); }
-		}
-	}
-
-	public class Positions : IEnumerable
-	{
-		private readonly List<Position> _items;
-
-		internal Positions( List<Position> items )
-		{
-			_items = items;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _items.GetEnumerator();
+			get { return PositionList; }
 		}
 	}
 
