@@ -34,31 +34,31 @@ internal static class Program
 			}
 
 			manager.CurrentCubeName = cubes[0].Name;
-			Print("First query", manager.GetCurrentData());
+			Print(manager, "First query");
 
-			// A second dimension on rows, then the first row drilled down.
+			// A second dimension on rows (the categorical axis), then the first row drilled down.
 			foreach (Dimension dimension in manager.GetDataSchema().Dimensions)
 			{
 				if (dimension.DimensionType != DimensionType.Measures && !OnAnyAxis(manager, dimension.Name))
 				{
-					manager.AddAxisDimensionDescriptor(DataAxisType.Series, new DimensionDescriptor(dimension.Name, dimension.GetDefaultLevel().UniqueName));
+					manager.AddAxisDimensionDescriptor(DataAxisType.Categorical, new DimensionDescriptor(dimension.Name, dimension.GetDefaultLevel().UniqueName));
 					break;
 				}
 			}
-			Print("Two dimensions on rows", manager.GetCurrentData());
-			manager.DrillDownMember(First(manager.GetCurrentData().Axes, 1));
-			Print("First row drilled down", manager.GetCurrentData());
+			Print(manager, "Two dimensions on rows");
+			manager.DrillDownMember(First(manager.GetCurrentData().Axes));
+			Print(manager, "First row drilled down");
 
 			// Rows sorted by the first measure.
-			MemberSortingAndFiltering sorting = manager.GetAxisDescriptor(DataAxisType.Series).SortingAndFiltering;
+			MemberSortingAndFiltering sorting = manager.GetAxisDescriptor(DataAxisType.Categorical).SortingAndFiltering;
 			sorting.SortOrder = MemberSortOrder.BreakHierarchyDesc;
 			sorting.SortMeasure = manager.GetDataSchema().Measures[0].UniqueName;
 			manager.LoadData();
-			Print("Sorted", manager.GetCurrentData());
+			Print(manager, "Sorted");
 			Console.WriteLine("Title: " + manager.GetDataTitle("{GetMeasures} by {GetNonMeasures} {GetSortingText}"));
 
 			manager.PivotData();
-			Print("Pivoted", manager.GetCurrentData());
+			Print(manager, "Pivoted");
 			string reports = Path.Combine(Path.GetTempPath(), "olap-reports.xml");
 			manager.SaveReports(reports);
 			Console.WriteLine("Reports saved to " + reports + " (" + cellSets + " cell sets loaded)");
@@ -85,26 +85,23 @@ internal static class Program
 			|| manager.GetAxisDescriptor(DataAxisType.Series).Dimensions.FindByName(dimensionName) != null;
 	}
 
-	private static Tuple First(AxisCollection axes, int axisIndex)
+	private static Tuple First(AxisCollection axes)
 	{
 		foreach (Axis axis in axes)
 		{
-			if (axisIndex-- == 0)
+			foreach (Tuple tuple in axis.TupleSet)
 			{
-				foreach (Tuple tuple in axis.TupleSet)
-				{
-					return tuple;
-				}
+				return tuple;
 			}
 		}
 		return null;
 	}
 
-	private static void Print(string heading, CellSet cellSet)
+	private static void Print(OlapManager manager, string heading)
 	{
 		Console.WriteLine(heading + ":");
 		int axisIndex = 0;
-		foreach (Axis axis in cellSet.Axes)
+		foreach (Axis axis in manager.GetCurrentData().Axes)
 		{
 			List<string> tuples = new List<string>();
 			foreach (Tuple tuple in axis.TupleSet)
@@ -116,7 +113,7 @@ internal static class Program
 				}
 				tuples.Add(string.Join(" / ", captions));
 			}
-			Console.WriteLine("  " + (axisIndex++ == 0 ? "Columns" : "Rows") + ": " + string.Join(" | ", tuples));
+			Console.WriteLine("  " + manager.GetAxisText((DataAxisType)axisIndex++) + ": " + string.Join(" | ", tuples));
 		}
 	}
 }
