@@ -1,7 +1,7 @@
 /*
  * The library's start: an OlapManager on an AdomdDataProvider browses the sample catalog of the
- * stand-in in stubs/ (or the catalog folder given as the first argument), drills, sorts, pivots
- * and saves its reports.
+ * stand-in in stubs/ (or the catalog folder given as the first argument, and the catalog named by
+ * the second), drills, sorts, pivots and saves its reports.
  */
 using System;
 using System.Collections.Generic;
@@ -16,8 +16,9 @@ internal static class Program
 	private static int Main(string[] args)
 	{
 		string folder = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Catalogs");
+		string catalog = args.Length > 1 ? args[1] : "Automotive";
 		AdomdDataProvider provider = new AdomdDataProvider();
-		provider.ConnectionString = "Data Source=" + Path.GetFullPath(folder) + ";Initial Catalog=Automotive;";
+		provider.ConnectionString = "Data Source=" + Path.GetFullPath(folder) + ";Initial Catalog=" + catalog + ";";
 		OlapManager manager = new OlapManager();
 		bool reported = false;
 		int cellSets = 0;
