@@ -267,6 +267,23 @@ namespace Tests
 			Assert.Equal(new[] { "2004/Cars", "2004/Coupe", "2004/Sedan", "2004/Wagon", "2004/Trucks", "2004/SUVs", "2005/Cars", "2005/Trucks", "2005/SUVs" }, Captions(m, Rows));
 		}
 
+		// Cars stays expanded under 2004 while All Products is collapsed and expanded again; the
+		// paths rebuilt for its children leave 2004 on its own undrilled.
+		[Fact]
+		public void Drill_DownAgainOverADeeperExpandedTuple_MarksNoOuterMember()
+		{
+			OlapManager m = Sales();
+			m.SetAxisDimensionDescriptor(Rows, Dim("Product", "", "[Product].[All Products]"));
+			m.AddAxisDimensionDescriptor(Rows, Time(), 0);
+			m.DrillDownMember(Find(m, Rows, "2004/All Products"));
+			m.DrillDownMember(Find(m, Rows, "2004/Cars"));
+			m.DrillUpMember(Find(m, Rows, "2004/All Products"));
+			m.DrillDownMember(Find(m, Rows, "2004/All Products"));
+			Assert.Equal(new[] { "2004/All Products", "2004/Cars", "2004/Trucks", "2004/SUVs", "2005/All Products" }, Captions(m, Rows));
+			m.RemoveAxisDimensionDescriptor(m.GetAxisDescriptor(Rows).Dimensions[1]);
+			Assert.False(m.IsMemberDrilledDown(Find(m, Rows, "2004")));
+		}
+
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
@@ -474,6 +491,15 @@ namespace Tests
 			OlapManager m = new OlapManager();
 			Assert.Throws<FormatException>(() => m.LoadReports(new MemoryStream(Encoding.UTF8.GetBytes("<OlapReport Name=\"A\"/>"))));
 			Assert.Throws<FormatException>(() => new OlapReport().LoadReport(new MemoryStream(Encoding.UTF8.GetBytes("<ReportList/>"))));
+		}
+
+		[Fact]
+		public void Reports_NodeThatFails_LeavesLaterLoadsRunning()
+		{
+			OlapManager m = Sales();
+			Assert.Throws<FormatException>(() => m.LoadReports(new MemoryStream(Encoding.UTF8.GetBytes("<ReportList><OlapReport Bogus=\"1\"/></ReportList>"))));
+			m.AddAxisDimensionDescriptor(Rows, Time(), 0);
+			Assert.Equal(6, Captions(m, Rows).Length);
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -80,6 +81,8 @@ namespace Tests
 			p.Close();
 			Assert.False( p.IsConnected );
 			Assert.Equal( "", p.CatalogName );
+			Assert.Equal( 2, p.GetLevelMembers( Schema.FindLevelByUniqueName( "[Time].[Year]" ) ).Count );
+			p.Close();
 			p.Open();
 			Assert.True( p.IsConnected );
 			p.Dispose();
@@ -113,6 +116,7 @@ namespace Tests
 				string.Join( "|", s.Measures.Cast<Measure>().Select( m => m.Name + " " + m.NumericPrecision + " " + m.NumericScale + " " + m.Units + " " + m.GroupName ) ) );
 			Assert.Equal( "Top Models Top 3 Models by Revenue [Product] Product Sets|Cars and Trucks Cars and Trucks [Product] Product Sets",
 				string.Join( "|", s.NamedSets.Cast<NamedSet>().Select( n => n.Name + " " + n.Caption + " " + n.Dimensions + " " + n.DisplayFolder ) ) );
+			Assert.Empty( Provider.GetDataSchema( "Service" ).NamedSets );
 		}
 
 		[Fact]
@@ -278,6 +282,17 @@ namespace Tests
 			copy.Close();
 		}
 
+		// The designer's Reset and its check for what to write use the declared default.
+		[Fact]
+		public void DeclaredDefaultConnectionStringIsTheBuiltInOne()
+		{
+			AdomdDataProvider p = Sample.Provider();
+			PropertyDescriptor property = TypeDescriptor.GetProperties( p )[ "ConnectionString" ];
+			property.ResetValue( p );
+			Assert.Equal( new AdomdDataProvider().ConnectionString, p.ConnectionString );
+			Assert.False( property.ShouldSerializeValue( p ) );
+		}
+
 		[Fact]
 		public void MissingCatalogFileIsRefused()
 		{
@@ -299,19 +314,21 @@ namespace Tests
 			Assert.Contains( P + "[Boats]", e.Message );
 		}
 
-		// The marker is read when the provider is built, so the provider comes from the
-		// deserializing constructor, which sees the connection string first.
+		// The marker is read when the connection string is set, and again when a copy is
+		// deserialized.
 		[Fact]
 		public void SeveralSlicerMembersAreRefusedWhenTheConnectionStringSaysSo()
 		{
-			AdomdDataProvider marked = new AdomdDataProvider { ConnectionString = Sample.Provider().ConnectionString + "Provider=" + typeof( AdomdDataProvider ).Namespace.Split( '.' )[ 0 ] + "AnalysisProvider;" };
-			marked = RoundTrip( marked );
-			Assert.False( marked.SupportsMultipleSlicerMemberSelection );
-			CubeDataSchema schema = marked.GetDataSchema( "Sales" );
-			AxisDescriptorCollection rows = Axes( AxisOf( Dim( "[Product]", "[Product].[Category]" ) ) );
-			Assert.Single( marked.ExecuteCellSet( "Sales", schema, true, rows, AxisOf( Dim( "[Time]", "", Y2004 ) ) ).Axes );
-			Assert.Throws<InvalidOperationException>( () => marked.ExecuteCellSet( "Sales", schema, true, rows, AxisOf( Dim( "[Time]", "", Y2004, Y2005 ) ) ) );
-			marked.Close();
+			AdomdDataProvider set = new AdomdDataProvider { ConnectionString = Sample.Provider().ConnectionString + "Provider=" + typeof( AdomdDataProvider ).Namespace.Split( '.' )[ 0 ] + "AnalysisProvider;" };
+			foreach( AdomdDataProvider marked in new[] { set, RoundTrip( set ) } )
+			{
+				Assert.False( marked.SupportsMultipleSlicerMemberSelection );
+				CubeDataSchema schema = marked.GetDataSchema( "Sales" );
+				AxisDescriptorCollection rows = Axes( AxisOf( Dim( "[Product]", "[Product].[Category]" ) ) );
+				Assert.Single( marked.ExecuteCellSet( "Sales", schema, true, rows, AxisOf( Dim( "[Time]", "", Y2004 ) ) ).Axes );
+				Assert.Throws<InvalidOperationException>( () => marked.ExecuteCellSet( "Sales", schema, true, rows, AxisOf( Dim( "[Time]", "", Y2004, Y2005 ) ) ) );
+				marked.Close();
+			}
 		}
 	}
 }

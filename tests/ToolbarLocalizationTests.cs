@@ -176,6 +176,7 @@ namespace Tests
 			s.LoadComplete += (o, e) => raised++;
 			Assert.False(s.Loaded);
 			Application.RaiseIdle(EventArgs.Empty);
+			Application.RaiseIdle(EventArgs.Empty);
 			Assert.True(s.Loaded);
 			Assert.Equal(1, raised);
 		}
@@ -230,6 +231,10 @@ namespace Tests
 			cmds.Insert(0, b);
 			Assert.Same(m, a.Owner);
 			Assert.Same(m, b.Owner);
+			cmds[1] = Cmd("c");
+			Assert.Null(a.Owner);
+			Assert.Same(m, cmds[1].Owner);
+			cmds.Add(a);
 			cmds.Remove(a);
 			Assert.Null(a.Owner);
 			cmds.Clear();
@@ -342,7 +347,7 @@ namespace Tests
 			// The form's node and a node for every Button, as the manager writes them.
 			XmlNode form = root.AppendChild((XmlNode)Call(lm, "SaveControl", doc, f));
 			form.AppendChild((XmlNode)Call(lm, "SaveControl", doc, new Button { Text = "Typed" }));
-			lm.LoadXml(Xml(doc.OuterXml.Replace("\"Hello\"", "\"Hallo\"").Replace("\"OK\"", "\"Gut\"")));
+			lm.LoadXml(Xml(doc.OuterXml.Replace("<Root>", "<Root><!-- edited -->").Replace("\"Hello\"", "\"Hallo\"").Replace("\"OK\"", "\"Gut\"")));
 			lm.Enabled = enabled;
 			Call(lm, recursive ? "LocalizeControlRecursive" : "LocalizeControl", f);
 			Assert.Equal(new[] { label, button, inner }, new[] { f.Controls[0].Text, f.Controls[1].Text, panel.Controls[0].Text });
@@ -360,9 +365,20 @@ namespace Tests
 			lm.SaveControl(root, f);
 			Assert.Equal(1, root.ChildNodes.Count);
 			Assert.DoesNotContain("Unnamed", doc.OuterXml);
-			lm.LoadXml(Xml(doc.OuterXml.Replace("\"Hello\"", "\"Hallo\"").Replace("\"Window\"", "\"Fenster\"")));
+			lm.LoadXml(Xml(doc.OuterXml.Replace("<Controls>", "<Controls><!-- edited -->").Replace("\"Hello\"", "\"Hallo\"").Replace("\"Window\"", "\"Fenster\"")));
 			lm.LoadControl(f);
 			Assert.Equal(new[] { "Fenster", "Hallo", "OK" }, new[] { f.Text, f.Controls[0].Text, f.Controls[1].Text });
+		}
+
+		[Fact]
+		public void ClearedControlsRegisterAgain()
+		{
+			OlapManager m = Sample.Manager();
+			m.LocalizableStrings.SortingText = "MySorting";
+			Call(m.LocalizationManager, "ClearControls");
+			Assert.DoesNotContain("MySorting", Saved(m));
+			m.LocalizationManager.RegisterLocalizableControl(m);
+			Assert.Contains("MySorting", Saved(m));
 		}
 
 		[Fact]

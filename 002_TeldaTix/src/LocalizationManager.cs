@@ -105,9 +105,9 @@ namespace TeldaTix
 		internal static readonly string DefaultValueMarker = StringDecoder.Decode("ᒍᒍᒍ");
 		internal void ClearControls()
 		{
-			// Clears only the registered controls. The merged property tables, class names and
-			// ignore lists stay as they are.
-			_localizableControlList.Clear();
+			// Clears the registered controls together with the property tables, class names and
+			// ignore lists merged from them, so a control registered again merges anew.
+			Dispose();
 		}
 
 		private XmlDocument Save()
@@ -335,6 +335,9 @@ namespace TeldaTix
                         {
                             foreach (XmlNode subnode in childNode.ChildNodes)
                             {
+                                // Comment and text nodes name no control.
+                                if (subnode.Attributes == null)
+                                    continue;
                                 //Find subcontrol by name
                                 string subControlName = GetNameFromJoin(subnode.Attributes[StringDecoder.Decode("ᓗᓊᓖᓎ")].Value); 
                                 Control c = ctrl as Control;
@@ -426,7 +429,9 @@ namespace TeldaTix
 			{
                 // The search is depth-first and returns the first match. Descent into a child
                 // happens from inside its attribute loop, so children without attributes are not
-                // searched below.
+                // searched below, and comment or text nodes, which have none, are skipped.
+                if (childNode.Attributes == null)
+                    continue;
                 foreach (XmlAttribute attribute in childNode.Attributes)
                 {
                     if (attribute.Name == attributeName && attribute.Value == attributeValue)

@@ -9,13 +9,14 @@ namespace TeldaTix
 
         public OlapDesignerLoaderService()
         {
-            // Never unsubscribed, so LoadComplete is raised on every idle of the UI thread, and
-            // Loaded turns true at the first one.
+            // Unsubscribed at the first idle of the UI thread, which raises LoadComplete once and
+            // turns Loaded true.
             System.Windows.Forms.Application.Idle += new EventHandler(OnLoadHandler);
         }
 
         private void OnLoadHandler(object sender, EventArgs e)
         {
+            System.Windows.Forms.Application.Idle -= new EventHandler(OnLoadHandler);
             OnLoadComplete();
         }
 

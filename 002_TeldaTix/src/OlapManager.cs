@@ -1098,7 +1098,7 @@ namespace TeldaTix
                                                 testArray2.Add(member3.UniqueName);
                                                 testArray2.AddRange(lastPart);
 
-                                                string newtestStr = Join(firstPart, "][");
+                                                string newtestStr = Join(testArray2, "][");
                                                 uniqueNameList.Add(newtestStr);
                                             }
                                         }
@@ -2561,9 +2561,9 @@ namespace TeldaTix
 					returnText = returnText.Replace("{TopBottomValue}", axis.SortingAndFiltering.FilterTopBottomValue.ToString());
 				}
 
-				// The Count value type puts "%%" into the text and other value types put nothing
-				// there. The mapping follows the code as written.
-				if (axis.SortingAndFiltering.FilterTopBottomValueType == FilterTopBottomValueType.Count) 
+				// The Percentage value type puts "%%" into the text and other value types put
+				// nothing there.
+				if (axis.SortingAndFiltering.FilterTopBottomValueType == FilterTopBottomValueType.Percentage) 
 				{
 					if (returnText.IndexOf("{PercentCountText}") > -1) 
 					{
@@ -3031,24 +3031,31 @@ namespace TeldaTix
             {
                 // Adding reports and applying the first happen under one batch, so change events
                 // are raised once at EndUpdate.
+                // The batch is ended even when a report node fails.
                 this.BeginUpdate();
-                foreach (XmlNode node in root.ChildNodes)
+                try
                 {
-                    OlapReport report = new OlapReport();
-                    report.ApplyXmlNode(node);
-                    OlapReports.Add(report);
+                    foreach (XmlNode node in root.ChildNodes)
+                    {
+                        OlapReport report = new OlapReport();
+                        report.ApplyXmlNode(node);
+                        OlapReports.Add(report);
+                    }
+                    if (OlapReports.Count > 0)
+                    {
+                        // The first report in the file becomes current. An empty ReportList only
+                        // raises the list-changed event.
+                        ApplyOlapReport(OlapReports[0], initialSetQuery);
+                    }
+                    else
+                    {
+                        OnOlapReportsChanged();
+                    }
                 }
-                if (OlapReports.Count > 0)
+                finally
                 {
-                    // The first report in the file becomes current. An empty ReportList only
-                    // raises the list-changed event.
-                    ApplyOlapReport(OlapReports[0], initialSetQuery);
+                    this.EndUpdate();
                 }
-                else
-                {
-                    OnOlapReportsChanged();
-                }
-                this.EndUpdate();
             }
             else
             {

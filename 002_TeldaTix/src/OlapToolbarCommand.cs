@@ -284,8 +284,9 @@ namespace TeldaTix
         EditorBrowsable(EditorBrowsableState.Never)]
         public bool ShouldSerializeText()
         {
-            // Text equal to the constructor default is not written, and neither is empty text.
-            if (_text.Equals(_defaultText))
+            // Text equal to the constructor default is not written, and neither is null or empty
+            // text.
+            if (_text == null || _text.Equals(_defaultText))
                 return false;
             if (_text == string.Empty)
                 return false;

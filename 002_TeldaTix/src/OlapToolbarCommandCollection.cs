@@ -136,6 +136,13 @@ namespace TeldaTix
             ((ICommand)value).Owner = this._parent;
         }
 
+        protected override void OnSetComplete(int index, object oldValue, object newValue)
+        {
+            base.OnSetComplete(index, oldValue, newValue);
+            ((ICommand)oldValue).Owner = null;
+            ((ICommand)newValue).Owner = this._parent;
+        }
+
         protected override void OnRemoveComplete(int index, object value)
         {
             base.OnRemoveComplete(index, value);

@@ -71,9 +71,8 @@ namespace Dundas.Olap.Data.Adomd
         /// </summary>
         public AdomdDataProvider()
 		{
-			// The slicer flag is read once here from the connection string as it stands at
-			// construction. The builder keeps that value even if ConnectionString changes
-			// afterwards.
+			// The slicer flag is read here from the default connection string. Setting
+			// ConnectionString builds the builder again with the flag of the new string.
 			this._MdxQueryBuilder = new MdxQueryBuilder(	this.SupportsMultipleSlicerMemberSelection );
         }
 
@@ -131,16 +130,21 @@ namespace Dundas.Olap.Data.Adomd
         /// </summary>
         [
         Description( "Gets or sets ADOMD connection string." ),
-        DefaultValue( "Data Source=localhost; Provider=msolap; Initial Catalog=Adventure Works DW;" )
+        DefaultValue( "Data Source=localhost; Provider=LCL750K.WEBREALTIME; Initial Catalog=Automotive;" )
         ]
         public string ConnectionString
         {
             // Reads the stored string only. It does not report what an already open connection was
             // opened with.
             get { return this._connectionString; }
-            // Only stores the string. An open connection keeps its old settings, because
-            // CheckConnection reconnects only when the connection is missing or closed.
-            set { this._connectionString = value; }
+            // Stores the string and rebuilds the query builder with its slicer flag. An open
+            // connection keeps its old settings, because CheckConnection reconnects only when the
+            // connection is missing or closed.
+            set
+            {
+                this._connectionString = value;
+                this._MdxQueryBuilder = new MdxQueryBuilder( this.SupportsMultipleSlicerMemberSelection );
+            }
         }
 
         #endregion Public Properties
@@ -551,8 +555,8 @@ namespace Dundas.Olap.Data.Adomd
             {
                 if( this._ADODBConnection != null )
                 {
-                    // No restrictions are passed to OpenSchema, so rows are not filtered by
-                    // cubeName at this point.
+                    // No restrictions are passed to OpenSchema, so rows of every cube in the
+                    // catalog come back, and those of other cubes are dropped below.
                     ADODB.Recordset schemaRecordset = (ADODB.Recordset)this._ADODBConnection.GetType().InvokeMember( "OpenSchema", System.Reflection.BindingFlags.InvokeMethod, null, this._ADODBConnection, new object[] { ADODB.SchemaEnum.adSchemaSets, } );
 
                     while ( !schemaRecordset.EOF )
@@ -562,6 +566,9 @@ namespace Dundas.Olap.Data.Adomd
                         // is dropped further down.
                         if ( schemaRecordset.Fields[ "SET_NAME" ] != null && schemaRecordset.Fields[ "SET_NAME" ].Value is string )
                             setName = (string)schemaRecordset.Fields[ "SET_NAME" ].Value;
+                        // A row of another cube gets an empty name, so it is dropped too.
+                        if ( schemaRecordset.Fields[ "CUBE_NAME" ] != null && schemaRecordset.Fields[ "CUBE_NAME" ].Value is string && (string)schemaRecordset.Fields[ "CUBE_NAME" ].Value != cubeName )
+                            setName = string.Empty;
 
                         NamedSet existingNamedSet = null;
                         // This is a linear search by exact name. When several rows share a name,
@@ -917,6 +924,9 @@ namespace Dundas.Olap.Data.Adomd
         /// <returns>Collection of members in the requested level.</returns>
         public virtual MemberCollection GetLevelMembers( Level level )
         {
+            // check if connection exists
+            this.CheckConnection();
+
             // Locate desired level
             ADOMD.Level activeLevel = null;
 

@@ -721,7 +721,7 @@ namespace Dundas.Olap.Data.Mdx
 		{
 			// The first five positions have named axes. Index 5 and above produce the numbered
 			// form, for example "Axis(5)".
-			string[] axisNames = { "Columns", "Rows", "Pages", "Chapters", "Sections" };
+			string[] axisNames = { "Columns", "Rows", "Pages", "Sections", "Chapters" };
 
 			if (axisIndex < axisNames.Length)
 			{
