@@ -867,7 +867,7 @@ namespace Dundas.Olap.Data.Adomd
                 {
                     // Only int, uint, short and ushort values are converted. Any other type, such
                     // as a string or a long, leaves the default.
-                    if ( ( ! ( prop.Value is int ) && ! ( prop.Value is int ) && ! ( prop.Value is uint ) && ! ( prop.Value is short ) && ! ( prop.Value is ushort ) ) )
+                    if ( ( ! ( prop.Value is int ) && ! ( prop.Value is uint ) && ! ( prop.Value is short ) && ! ( prop.Value is ushort ) ) )
                     {
                         break;
                     }
@@ -949,7 +949,7 @@ namespace Dundas.Olap.Data.Adomd
                                 if ( adomdHierarchy.UniqueName == level.ParentHierarchy.UniqueName )
                                 {
                                     // Find level
-                                    foreach ( ADOMD.Level mAdomdLevel in adomdHierarchy.Levels )
+                                    foreach ( ADOMD.Level adomdLevel in adomdHierarchy.Levels )
                                     {
                                         // first check for an exact unique name match
                                         if ( level.UniqueName.Length > 0 ) 
@@ -957,11 +957,11 @@ namespace Dundas.Olap.Data.Adomd
 											// When the level's unique name is known, only an exact
 											// unique-name match counts. Otherwise the level name
 											// is compared instead.
-											if ( mAdomdLevel.UniqueName == level.UniqueName ) 
+											if ( adomdLevel.UniqueName == level.UniqueName ) 
                                             {
 												// The matching ADOMD level is kept, ending the
 												// search through the catalog.
-												activeLevel = mAdomdLevel;
+												activeLevel = adomdLevel;
 												// Only the level loop is left here. The breaks below
 												// unwind the hierarchy, dimension and cube loops.
 												break;
@@ -971,11 +971,11 @@ namespace Dundas.Olap.Data.Adomd
                                         {
 											// level unique name is not available, try compare by name
 											// some data providers may not support level unique name discovery, so level.UniqueName is not set
-											if ( mAdomdLevel.Name == level.Name ) 
+											if ( adomdLevel.Name == level.Name ) 
                                             {
 												// Match by plain name, used when the level has no
 												// unique name.
-												activeLevel = mAdomdLevel;
+												activeLevel = adomdLevel;
 												break;
 											}
 										}
@@ -1004,14 +1004,14 @@ namespace Dundas.Olap.Data.Adomd
             if ( activeLevel != null )
 			{
 				// Reading Members asks the ADOMD level for its members at this point.
-				ADOMD.Members adomdMembers = ((ADOMD.Level)activeLevel).Members;
+				ADOMD.Members adomdMembers = activeLevel.Members;
 				// Every member of the level is wrapped in order. A level with no members yields an
 				// empty collection.
-				foreach ( ADOMD.Member mAdomdMember in adomdMembers ) 
+				foreach ( ADOMD.Member adomdMember in adomdMembers ) 
                 {
 					// Level members get the requested level as parent level, no parent member, and
 					// no DrilledDown value.
-					levelMembers.Add( CreateMember( mAdomdMember, level, null, false ) );
+					levelMembers.Add( CreateMember( adomdMember, level, null, false ) );
 				}
 
 			}
@@ -1085,11 +1085,11 @@ namespace Dundas.Olap.Data.Adomd
                 // Refresh & Load members on demand.
                 ADOMD.Members members = AdomdMember.Children;
                 // Children are read from the live ADOMD member at the time of the call.
-                foreach ( ADOMD.Member immember in members ) 
+                foreach ( ADOMD.Member adomdChild in members ) 
                 {
                     // Each child gets the requested member as parent and no level, and carries its
                     // own ADOMD reference for further expansion.
-                    tupleMembers.Add( CreateMember( immember, null, member, false ) );
+                    tupleMembers.Add( CreateMember( adomdChild, null, member, false ) );
 				}
 			}
 
@@ -1113,8 +1113,7 @@ namespace Dundas.Olap.Data.Adomd
             
 			// The query text is built from the schema and descriptors, then run through the text
 			// overload.
-			string commandText = string.Empty;
-            commandText = _MdxQueryBuilder.GetCommandText( cubeDataSchema, requestedAxes, slicerAxis, cubeName, nonEmptyCellsOnly );
+            string commandText = _MdxQueryBuilder.GetCommandText( cubeDataSchema, requestedAxes, slicerAxis, cubeName, nonEmptyCellsOnly );
             // All connection handling and cellset management happen in the text overload.
             return ExecuteCellSet(cubeName, nonEmptyCellsOnly, commandText);		
             

@@ -394,9 +394,7 @@ namespace Dundas.Olap.Data.Mdx
 
 			if (axisDescriptor.Dimensions.Count == 1)
 			{
-				string axisDimensionMdx = this.GetMdxForDimensionDescriptor(axisDescriptor.Dimensions[0], false);
-
-				axisMdx += axisDimensionMdx;
+				axisMdx += this.GetMdxForDimensionDescriptor(axisDescriptor.Dimensions[0], false);
 			}
 			else if (axisDescriptor.Dimensions.Count > 1)
 			{
@@ -471,13 +469,13 @@ namespace Dundas.Olap.Data.Mdx
 				}
 
 
-				int dimensionCount2 = 0;
+				int dimensionIndex = 0;
 
 				foreach (DimensionDescriptor dimensionDescriptor in axisDescriptor.Dimensions)
 				{
 					// Every dimension except the last opens a wrapper, and the last is written
 					// bare.
-					if (dimensionCount2 < axisDescriptor.Dimensions.Count - 1)
+					if (dimensionIndex < axisDescriptor.Dimensions.Count - 1)
 					{
 						axisMdx += "CrossJoin(" + GetMdxForDimensionDescriptor(dimensionDescriptor, false) + ", ";
 					}
@@ -488,13 +486,13 @@ namespace Dundas.Olap.Data.Mdx
 
 
 
-					dimensionCount2++;
+					dimensionIndex++;
 				}
 
 				// One ")" is appended for each dimension after the first.
-				dimensionCount2 = 1;
+				dimensionIndex = 1;
 
-				for (; dimensionCount2 < axisDescriptor.Dimensions.Count; dimensionCount2++)
+				for (; dimensionIndex < axisDescriptor.Dimensions.Count; dimensionIndex++)
 				{
 					axisMdx += ")";
 				}
