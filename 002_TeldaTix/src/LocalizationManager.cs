@@ -200,10 +200,9 @@ namespace TeldaTix
 				if (item is string) nameXmlAttribute.Value = (string)item;
 				else 
 				{
-					Type type = item.GetType();
 					// Non-string items are written through their type converter. For example, an
 					// Int32 item 5 is written as "5".
-					nameXmlAttribute.Value = TypeDescriptor.GetConverter(type).ConvertToString(item);
+					nameXmlAttribute.Value = TypeDescriptor.GetConverter(item.GetType()).ConvertToString(item);
 				}
 
 				childItemNode.Attributes.Append(nameXmlAttribute);
@@ -340,10 +339,10 @@ namespace TeldaTix
                                     continue;
                                 //Find subcontrol by name
                                 string subControlName = GetNameFromJoin(subnode.Attributes[StringDecoder.Decode("ᓗᓊᓖᓎ")].Value); 
-                                Control c = ctrl as Control;
+                                Control parentControl = ctrl as Control;
                                 // The search covers all descendants. Only the first control with
                                 // that name is localized.
-                                Control[] subControls = c.Controls.Find(subControlName, true);
+                                Control[] subControls = parentControl.Controls.Find(subControlName, true);
 
                                 //Localize first subcontrol if is found
                                 if (subControls.Length > 0)                                 
@@ -366,12 +365,11 @@ namespace TeldaTix
 								}
 								if (property != null)
 								{
-									object newCtrl = property.GetValue(ctrl, null);
+									object propertyValue = property.GetValue(ctrl, null);
 									foreach (XmlAttribute attribute in childNode.Attributes)
 									{
-										string name = attribute.Name;
-										PropertyInfo dataSourceProperty = newCtrl.GetType().GetProperty(name);
-										dataSourceProperty.SetValue(newCtrl, attribute.Value, null);
+										PropertyInfo dataSourceProperty = propertyValue.GetType().GetProperty(attribute.Name);
+										dataSourceProperty.SetValue(propertyValue, attribute.Value, null);
 									}
 								}
 							}
@@ -663,9 +661,9 @@ namespace TeldaTix
 		{
 			// Registration matches on short type name. Only the first instance of a type merges
 			// its parameters; later instances are just added to the list.
-			foreach (ILocalizableControl cntrl in _localizableControlList)
+			foreach (ILocalizableControl registeredControl in _localizableControlList)
 			{
-				if (cntrl.GetType().Name == ctrl.GetType().Name)
+				if (registeredControl.GetType().Name == ctrl.GetType().Name)
 				{
 					_localizableControlList.Add(ctrl);
 					return;
@@ -700,9 +698,9 @@ namespace TeldaTix
 			}
 		}
 
-		private string GetPropertyToSetOrGetFromType(object type)
+		private string GetPropertyToSetOrGetFromType(object propertyObject)
 		{
-			string typeName = type.GetType().Name;
+			string typeName = propertyObject.GetType().Name;
 			// Registered control classes get an element named after their type. All other objects
 			// share one generic element name.
 			if (_controlClassNameList.Contains(typeName))
@@ -889,64 +887,63 @@ namespace TeldaTix
             if (existingNode != null)
                 return null;
 
-			ArrayList list = new ArrayList();
+			ArrayList propertyNames = new ArrayList();
 			if (_propertyToSaveLoadCustom.ContainsKey(propertyObject.GetType()))
 			{
-				 list = new ArrayList(_propertyToSaveLoadCustom[propertyObject.GetType()]);
+				 propertyNames = new ArrayList(_propertyToSaveLoadCustom[propertyObject.GetType()]);
 			}
 
 			// Order: type-specific properties, then the standard ones, then the expandable ones.
 			// Entries in this type's ignore list are skipped.
-			list.AddRange(_standardPropertyNames);
-			list.AddRange(_expandablePropertyNames);
+			propertyNames.AddRange(_standardPropertyNames);
+			propertyNames.AddRange(_expandablePropertyNames);
 			string propertyToSet = GetPropertyToSetOrGetFromType(propertyObject);
 
 			XmlElement childElement = DOM.CreateElement(propertyToSet);
-			XmlAttribute ofXmlAtribute = DOM.CreateAttribute(StringDecoder.Decode("ᓗᓊᓖᓎ"));
-			ofXmlAtribute.Value = formClassName;
-			childElement.Attributes.Append(ofXmlAtribute);
+			XmlAttribute formClassNameXmlAttribute = DOM.CreateAttribute(StringDecoder.Decode("ᓗᓊᓖᓎ"));
+			formClassNameXmlAttribute.Value = formClassName;
+			childElement.Attributes.Append(formClassNameXmlAttribute);
 			
 			ArrayList ignoreList = new ArrayList();
 			if (_propertyToIgnoreCustom.ContainsKey(propertyObject.GetType()))
 			{                
 				ignoreList = _propertyToIgnoreCustom[propertyObject.GetType()];
 			} 
-			foreach (string name in list)
+			foreach (string name in propertyNames)
 			{
 				if (ignoreList.Contains(name))
 					continue;
-				object obj = GetPropertyValue<object>(propertyObject, name);
-				if (obj == null)
+				object propertyValue = GetPropertyValue<object>(propertyObject, name);
+				if (propertyValue == null)
 					continue;
-				if (obj.GetType().IsSubclassOf(typeof(LocalizableStrings)))
+				if (propertyValue.GetType().IsSubclassOf(typeof(LocalizableStrings)))
 				{
 					//Only at root level for ILocalizableControl
 					if ((propertyObject is ILocalizableControl) 
 						&& parent.Name != StringDecoder.Decode("ᒭᓒᓊᓕᓘᓐᓜ"))
 						continue; 
-					XmlElement strings = DOM.CreateElement(obj.GetType().Name);
-					PropertyInfo[] pis = obj.GetType().GetProperties();
-					foreach (PropertyInfo pi in pis)
+					XmlElement strings = DOM.CreateElement(propertyValue.GetType().Name);
+					foreach (PropertyInfo pi in propertyValue.GetType().GetProperties())
 					{
-						XmlAttribute lsAtrib = DOM.CreateAttribute(pi.Name);
-						lsAtrib.Value = pi.GetValue(obj, null).ToString();
-						strings.Attributes.Append(lsAtrib);
+						XmlAttribute stringXmlAttribute = DOM.CreateAttribute(pi.Name);
+						stringXmlAttribute.Value = pi.GetValue(propertyValue, null).ToString();
+						strings.Attributes.Append(stringXmlAttribute);
 					}
 					childElement.AppendChild(strings);
 
 				}
 				else if (!_expandablePropertyNames.Contains(name))
 				{
-					XmlAttribute tempXmlAtribute = DOM.CreateAttribute("", name, "");
-					tempXmlAtribute.Value = obj.ToString();
-					childElement.Attributes.Append(tempXmlAtribute);
+					XmlAttribute propertyXmlAttribute = DOM.CreateAttribute("", name, "");
+					propertyXmlAttribute.Value = propertyValue.ToString();
+					childElement.Attributes.Append(propertyXmlAttribute);
 				}
 				else
 				{
-					XmlElement childChildNode = GetChildComplexElement(DOM, propertyObject);
-					if (childChildNode != null)
+					XmlElement itemsElement = GetChildComplexElement(DOM, propertyObject);
+					if (itemsElement != null)
 					{
-						childElement.AppendChild(childChildNode);
+						childElement.AppendChild(itemsElement);
 					}
 				}
 			}
