@@ -198,7 +198,7 @@ namespace TeldaTix
         private int m_batchCount;
         private bool m_schemaChangeOccurred;
         private bool m_currentOlapReportChanged;
-        private bool m_oldOlapReportChanged;
+        private bool m_currentCubeChanged;
         private bool m_olapReportsChanged;
         private bool m_dataAxisDimensionsCategoricalChanged;
         private bool m_dataAxisDimensionsSeriesChanged;
@@ -542,9 +542,9 @@ namespace TeldaTix
 				
 					// clear axis descriptor
 					this.CurrentOlapReport.AxisDescriptors = new Dundas.Olap.Data.AxisDescriptor[3];
-					this.CurrentOlapReport.AxisDescriptors[0] = new Dundas.Olap.Data.AxisDescriptor(); // rows
-					this.CurrentOlapReport.AxisDescriptors[1] = new Dundas.Olap.Data.AxisDescriptor(); // cols
-					this.CurrentOlapReport.AxisDescriptors[2] = new Dundas.Olap.Data.AxisDescriptor(); // slicer
+					this.CurrentOlapReport.AxisDescriptors[(int)DataAxisType.Categorical] = new Dundas.Olap.Data.AxisDescriptor(); // rows
+					this.CurrentOlapReport.AxisDescriptors[(int)DataAxisType.Series] = new Dundas.Olap.Data.AxisDescriptor(); // cols
+					this.CurrentOlapReport.AxisDescriptors[(int)DataAxisType.Slicer] = new Dundas.Olap.Data.AxisDescriptor(); // slicer
 					// false means the axis events are not raised inside PopulateFirstQueryFields,
 					// because this setter raises them itself right after.
 					this.PopulateFirstQueryFields(false);
@@ -609,7 +609,7 @@ namespace TeldaTix
         /// </summary>
 		public void DrillUpAllMembers()
 		{
-            bool flag = false;
+            bool anyAxisChanged = false;
 
             foreach (DataAxisType axisType in Enum.GetValues(typeof(DataAxisType)))
             {
@@ -618,11 +618,11 @@ namespace TeldaTix
                 if (this.DrillUpAllMembersByType(axisType, false))
                 {
                     this.OnDataAxisDimensionsChanged(axisType);
-                    flag = true;
+                    anyAxisChanged = true;
                 }
             }
 
-            if (flag)
+            if (anyAxisChanged)
             {
                 this.LoadData();
             }
@@ -667,7 +667,7 @@ namespace TeldaTix
                                 // is used to find which expanded tuple entry to drop.
                                 Member member = this.GetDataSchema().FindMemberByUniqueName(memberDescriptor.MemberUniqueName, true);
 
-                                Member member2 = member.ParentMember;
+                                Member parentMember = member.ParentMember;
 
                                 int index = 0;
                                 foreach (string drilledMember in this.CurrentOlapReport.ExpandedTuples)
@@ -675,7 +675,7 @@ namespace TeldaTix
                                     // The first expanded tuple ending with the parent's unique
                                     // name is removed. If none matches, index ends equal to Count
                                     // and the guard below skips the removal.
-                                    if (drilledMember.EndsWith(member2.UniqueName))
+                                    if (drilledMember.EndsWith(parentMember.UniqueName))
                                     {
                                         break;
                                     }
@@ -730,7 +730,7 @@ namespace TeldaTix
         /// <returns>Returns flag indicating if drill up level operation executed successfully or not</returns>
         public bool DrillUpLevel(string dimensionName)
 		{
-			return this.DrillDrillUpLevelOperation(dimensionName, true);
+			return this.DrillUpOrDownLevel(dimensionName, true);
 		}
 
         /// <summary>
@@ -740,10 +740,10 @@ namespace TeldaTix
         /// <returns>Returns flag indicating if drill up level operation executed successfully or not</returns>
         public bool DrillDownLevel(string dimensionName)
 		{
-			return this.DrillDrillUpLevelOperation(dimensionName, false);
+			return this.DrillUpOrDownLevel(dimensionName, false);
 		}
 		
-		private bool DrillDrillUpLevelOperation(string dimName, bool isDrillUpLevel)
+		private bool DrillUpOrDownLevel(string dimName, bool isDrillUpLevel)
 		{
 			DimensionDescriptor dim = null;
 			DataAxisType axisType = DataAxisType.Categorical;
@@ -1082,24 +1082,23 @@ namespace TeldaTix
                                         if (comptuple.StartsWith(lastMemberUniqueName))
                                         {
                                             // more deeper drill down -> should not remove the tuples
-                                            List<string> testStringArr1 = new List<string>();
-                                            testStringArr1.AddRange(SplitTuplePath(comptuple));
+                                            List<string> expandedTupleParts = new List<string>();
+                                            expandedTupleParts.AddRange(SplitTuplePath(comptuple));
 
                                             // firstPart takes the pieces before the clicked
                                             // tuple's last member. lastPart takes everything after
                                             // the clicked path length.
-                                            List<string> firstPart = testStringArr1.GetRange(0, lastMemberUniqueNameComponents.Length - 1);
-                                            List<string> lastPart = testStringArr1.GetRange(lastMemberUniqueNameComponents.Length, testStringArr1.Count - lastMemberUniqueNameComponents.Length);
+                                            List<string> firstPart = expandedTupleParts.GetRange(0, lastMemberUniqueNameComponents.Length - 1);
+                                            List<string> lastPart = expandedTupleParts.GetRange(lastMemberUniqueNameComponents.Length, expandedTupleParts.Count - lastMemberUniqueNameComponents.Length);
 
-                                            foreach (Member member3 in memberList)
+                                            foreach (Member childMember in memberList)
                                             {
-                                                List<string> testArray2 = new List<string>();
-                                                testArray2.AddRange(firstPart);
-                                                testArray2.Add(member3.UniqueName);
-                                                testArray2.AddRange(lastPart);
+                                                List<string> newTupleParts = new List<string>();
+                                                newTupleParts.AddRange(firstPart);
+                                                newTupleParts.Add(childMember.UniqueName);
+                                                newTupleParts.AddRange(lastPart);
 
-                                                string newtestStr = Join(testArray2, "][");
-                                                uniqueNameList.Add(newtestStr);
+                                                uniqueNameList.Add(Join(newTupleParts, "]["));
                                             }
                                         }
                                     }
@@ -1123,9 +1122,9 @@ namespace TeldaTix
                                         foreach (Member member in memberList)
                                         {
                                             bool alreadyPresent = false;
-                                            foreach (DimensionMemberDescriptor newTestDescriptor in dimensionDescriptor.Members)
+                                            foreach (DimensionMemberDescriptor existingDescriptor in dimensionDescriptor.Members)
                                             {
-                                                alreadyPresent = this.CheckMemberMatchingRule(member, newTestDescriptor);
+                                                alreadyPresent = this.CheckMemberMatchingRule(member, existingDescriptor);
                                                 if (alreadyPresent)
                                                 {
                                                     break;
@@ -1216,9 +1215,9 @@ namespace TeldaTix
                     foreach (Member childMember in memberList)
                     {
                         Tuple childTuple = new Tuple();
-                        foreach (Member member3 in sourceTuple.Members)
+                        foreach (Member tupleMember in sourceTuple.Members)
                         {
-                            childTuple.Members.Add(member3);
+                            childTuple.Members.Add(tupleMember);
                         }
                         // The child tuple copies every member of the source tuple, then replaces
                         // only the last one with the child. Earlier axis coordinates stay the
@@ -1262,15 +1261,15 @@ namespace TeldaTix
 
                                     string updatedExpTuple = string.Empty;
 
-                                    foreach (string sss in foundExpTupleList)
+                                    foreach (string piece in foundExpTupleList)
                                     {
                                         if (updatedExpTuple.Length > 0)
                                         {
-                                            updatedExpTuple = updatedExpTuple + "].[" + sss;
+                                            updatedExpTuple = updatedExpTuple + "].[" + piece;
                                         }
                                         else
                                         {
-                                            updatedExpTuple = sss;
+                                            updatedExpTuple = piece;
                                         }
                                     }
                                     this.CurrentOlapReport.ExpandedTuples[i] = updatedExpTuple;
@@ -1384,9 +1383,9 @@ namespace TeldaTix
                         // Only the first visible measure goes on columns.
                         if (measure.Visible)
                         {
-                            DimensionDescriptor mesdesc1 = new DimensionDescriptor(DataAttribute.MeasuresDimension);
-                            mesdesc1.Members.Add(measure.Name, measure.UniqueName);
-                            this.CurrentOlapReport.AxisDescriptors[(int)DataAxisType.Series].Dimensions.Add(mesdesc1);
+                            DimensionDescriptor measuresDescriptor = new DimensionDescriptor(DataAttribute.MeasuresDimension);
+                            measuresDescriptor.Members.Add(measure.Name, measure.UniqueName);
+                            this.CurrentOlapReport.AxisDescriptors[(int)DataAxisType.Series].Dimensions.Add(measuresDescriptor);
                             break;
                         }
                     }
@@ -1415,11 +1414,11 @@ namespace TeldaTix
                         }
                     }
 					
-					if (defDim != (Dimension) null)
+					if (defDim != null)
 					{
 						string levelUniqueName = string.Empty;
 						Level defLevel = defDim.GetDefaultLevel();
-						if (defLevel != (Level) null) {
+						if (defLevel != null) {
 							levelUniqueName = defLevel.UniqueName;
 						}
 						DimensionDescriptor defdimdesc = new DimensionDescriptor(defDim.Name, levelUniqueName);
@@ -1685,14 +1684,14 @@ namespace TeldaTix
 
                         if (first.Dimensions.Length > 0 && second.Dimensions.Length > 0)
                         {
-                            string[]dimensions2 = first.Dimensions.Split(new char[]{ ','});
-                            string[]dimensions1 = second.Dimensions.Split(new char[]{ ','});
+                            string[]firstSetDimensions = first.Dimensions.Split(new char[]{ ','});
+                            string[]secondSetDimensions = second.Dimensions.Split(new char[]{ ','});
 
-                            foreach (string testName2 in dimensions2)
+                            foreach (string firstName in firstSetDimensions)
                             {
-                                foreach (string testName1 in dimensions1)
+                                foreach (string secondName in secondSetDimensions)
                                 {
-                                    if (testName2.Trim() == testName1.Trim())
+                                    if (firstName.Trim() == secondName.Trim())
                                     {
                                         isDimensionRemoved = true;
                                         break;
@@ -1734,11 +1733,11 @@ namespace TeldaTix
 
                             foreach (string uniqueName in dimensions)
                             {
-                                Hierarchy hierarchy2 = schema.FindHierarchyByUniqueName(uniqueName.Trim());
+                                Hierarchy setHierarchy = schema.FindHierarchyByUniqueName(uniqueName.Trim());
 
-                                if (hierarchy2 != null
-                                    && hierarchy2.ParentDimension != null
-                                    && hierarchy2.ParentDimension.Name == dimensionName)
+                                if (setHierarchy != null
+                                    && setHierarchy.ParentDimension != null
+                                    && setHierarchy.ParentDimension.Name == dimensionName)
                                 {
                                     isDimensionRemoved = true;
                                 }
@@ -1816,8 +1815,8 @@ namespace TeldaTix
                     {
                         // Loaded grandchildren are removed recursively too, so a collapse clears
                         // every visible level below the member.
-                        int memberCount = this.CalculateCommonNumDead(member.ChildMembers, target);
-                        commonNumDead = Math.Min(commonNumDead, memberCount);
+                        int childIndex = this.CalculateCommonNumDead(member.ChildMembers, target);
+                        commonNumDead = Math.Min(commonNumDead, childIndex);
                     }
                 }
             }
@@ -1838,7 +1837,7 @@ namespace TeldaTix
             {
                 foreach (DimensionMemberDescriptor memberDescriptor in dimensionToReplace.Members)
                 {
-                    bool flag = true;
+                    bool isNewMember = true;
                     foreach (DimensionMemberDescriptor descriptor in dimensionDescriptor.Members)
                     {
                         // Duplicates are found by unique name, or by plain name when both are
@@ -1846,19 +1845,19 @@ namespace TeldaTix
                         if (descriptor.MemberUniqueName == memberDescriptor.MemberUniqueName
                             && descriptor.MemberUniqueName.Length > 0)
                         {
-                            flag = false;
+                            isNewMember = false;
                             break;
                         }
                         if (descriptor.MemberName == memberDescriptor.MemberName
                             && descriptor.MemberName.Length > 0
                             && dimensionDescriptor.DimensionName != OlapManager.KpisName)
                         {
-                            flag = false;
+                            isNewMember = false;
                             break;
                         }
                     }
 
-                    if (flag)
+                    if (isNewMember)
                     {
                         dimensionDescriptor.Members.Add(memberDescriptor);
                     }
@@ -1895,16 +1894,16 @@ namespace TeldaTix
                 if (cubeDataSchema != null)
                 {
                     Dimension cubeDimension = null;
-                    foreach (Dimension dimTest in cubeDataSchema.Dimensions)
+                    foreach (Dimension dimension in cubeDataSchema.Dimensions)
                     {
-                        if (dimTest.Name == dimDesc.DimensionName
-                            || dimTest.UniqueName == dimDesc.DimensionName)
+                        if (dimension.Name == dimDesc.DimensionName
+                            || dimension.UniqueName == dimDesc.DimensionName)
                         {
-                            cubeDimension = dimTest;
+                            cubeDimension = dimension;
                             break;
                         }
                     }
-                    if (cubeDimension != (Dimension) null)
+                    if (cubeDimension != null)
                     {
                         Level flatLevel = null;
                         if (dimDesc.LevelName.Length > 0)
@@ -1945,7 +1944,7 @@ namespace TeldaTix
                             flatLevel = cubeDimension.GetDefaultLevel();
                             // The default level's name is written back only when the descriptor
                             // had no level. A named level that can't be found keeps its text.
-                            if (flatLevel != (Level)null && dimDesc.LevelName.Length == 0)
+                            if (flatLevel != null && dimDesc.LevelName.Length == 0)
                             {
                                 dimDesc.LevelName = flatLevel.UniqueName;
                             }
@@ -1956,7 +1955,7 @@ namespace TeldaTix
                         // members.
                         if (forceLoadingMembers || dimDesc.DimensionName == DataAttribute.MeasuresDimension || dimDesc.MemberSortOrder != MemberSortOrder.None)
                         {
-                            if (flatLevel != (Level)null && dimDesc.Members.Count == 0)
+                            if (flatLevel != null && dimDesc.Members.Count == 0)
                             {
                                 this.StartingAccessStateOperation();
                                 // load members with proper caption
@@ -2286,15 +2285,15 @@ namespace TeldaTix
         public string GetSortingText()
         {
             string returnText = this.GetSortingText(DataAxisType.Categorical);
-            string resString2 = this.GetSortingText(DataAxisType.Series);
+            string seriesText = this.GetSortingText(DataAxisType.Series);
 
-            if (resString2.Length > 0)
+            if (seriesText.Length > 0)
             {
                 if (returnText.Length > 0)
                 {
                     returnText += " ";
                 }
-                returnText += resString2;
+                returnText += seriesText;
             }
 
             return returnText;
@@ -2331,14 +2330,14 @@ namespace TeldaTix
 			// is empty.
 			if (axis.SortingAndFiltering.SortOrder != MemberSortOrder.None && axis.SortingAndFiltering.SortMeasure.Length > 0) {
 
-                LocalizationInfo order1 = this.GetLocalizedItem(axis.SortingAndFiltering.SortOrder.ToString());
-                LocalizationInfo order2 = this.GetLocalizedItem(axisType.ToString());
+                LocalizationInfo orderItem = this.GetLocalizedItem(axis.SortingAndFiltering.SortOrder.ToString());
+                LocalizationInfo axisItem = this.GetLocalizedItem(axisType.ToString());
 
                 returnText = this.LocalizableStrings.SortingText;
 
 				if (returnText.IndexOf("{OrderText}") > -1) 
 				{
-                    returnText = returnText.Replace("{OrderText}", order1.Text);
+                    returnText = returnText.Replace("{OrderText}", orderItem.Text);
 				}
 
 				if (returnText.IndexOf("{SortMeasure}") > -1) 
@@ -2348,7 +2347,7 @@ namespace TeldaTix
 
 				if (returnText.IndexOf("{DataText}") > -1) 
 				{
-					returnText = returnText.Replace("{DataText}", order2.Text);
+					returnText = returnText.Replace("{DataText}", axisItem.Text);
 				}
 			}
 
@@ -2382,15 +2381,15 @@ namespace TeldaTix
         public string GetFilteringText()
         {
             string returnText = this.GetFilteringText(DataAxisType.Categorical);
-            string resString2 = this.GetFilteringText(DataAxisType.Series);
+            string seriesText = this.GetFilteringText(DataAxisType.Series);
 
-            if (resString2.Length > 0)
+            if (seriesText.Length > 0)
             {
                 if (returnText.Length > 0)
                 {
                     returnText += " ";
                 }
-                returnText += resString2;
+                returnText += seriesText;
             }
 
             return returnText;
@@ -2507,15 +2506,15 @@ namespace TeldaTix
         public string GetFilteringTopBottomText()
         {
             string returnText = this.GetFilteringTopBottomText(DataAxisType.Categorical);
-            string resString2 = this.GetFilteringTopBottomText(DataAxisType.Series);
+            string seriesText = this.GetFilteringTopBottomText(DataAxisType.Series);
 
-            if (resString2.Length > 0)
+            if (seriesText.Length > 0)
             {
                 if (returnText.Length > 0)
                 {
                     returnText += " ";
                 }
-                returnText += resString2;
+                returnText += seriesText;
             }
 
             return returnText;
@@ -2641,7 +2640,7 @@ namespace TeldaTix
 					{
 						// find dimension
 						Dimension dimDef = schema.Dimensions.FindByName(dimDesc.DimensionName);
-						if (dimDef != (Dimension)null && dimDef.DimensionType != DimensionType.Measures)
+						if (dimDef != null && dimDef.DimensionType != DimensionType.Measures)
 						{
 							if (axisType == DataAxisType.Slicer) 
 							{
@@ -2664,7 +2663,7 @@ namespace TeldaTix
 											// GetNonMeasuresText uses a plain comma.
 											s.Append("],[");
 										}
-										if (actMember != (Member)null) {
+										if (actMember != null) {
 											s.Append(actMember.Caption);
 										}
 										else if (memDesc.MemberName != null && memDesc.MemberName.Length > 0) {
@@ -2707,15 +2706,15 @@ namespace TeldaTix
 		{
             // Columns come before rows in the combined text, joined with " in ".
             string returnText = this.GetNonMeasuresText(DataAxisType.Series);
-            string resString2 = this.GetNonMeasuresText(DataAxisType.Categorical);
+            string categoricalText = this.GetNonMeasuresText(DataAxisType.Categorical);
 
-            if (resString2.Length > 0)
+            if (categoricalText.Length > 0)
             {
                 if (returnText.Length > 0)
                 {
                     returnText += " in ";
                 }
-                returnText += resString2;
+                returnText += categoricalText;
             }
 
             return returnText;
@@ -2766,13 +2765,13 @@ namespace TeldaTix
                         if (dimDesc.LevelName.Length > 0)
                         {
                             dimLevel = cubeSchema.FindLevelByUniqueName(dimDesc.LevelName);
-                            if (dimLevel == (Level)null)
+                            if (dimLevel == null)
                             {
                                 dimLevel = cubeSchema.FindLevelByName(dimDesc.LevelName);
                             }
                         }
 
-                        if (dimLevel != (Level)null)
+                        if (dimLevel != null)
                         {
                             if (axisType != DataAxisType.Slicer)
                             {
@@ -2796,7 +2795,7 @@ namespace TeldaTix
                         {
                             // if level not found -> use dimension caption
                             Dimension selectedDim = cubeSchema.Dimensions.FindByName(dimDesc.DimensionName);
-                            if (selectedDim != (Dimension)null && selectedDim.DimensionType != DimensionType.Measures)
+                            if (selectedDim != null && selectedDim.DimensionType != DimensionType.Measures)
                             {
                                 if (axisType == DataAxisType.Slicer)
                                 {
@@ -2816,7 +2815,7 @@ namespace TeldaTix
                                             {
                                                 s.Append(",");
                                             }
-                                            if (actMember != (Member)null)
+                                            if (actMember != null)
                                             {
                                                 s.Append(actMember.Caption);
                                             }
@@ -2866,15 +2865,15 @@ namespace TeldaTix
         private string GetDataAxesText()
 		{
             string returnText = GetDataAxisText(DataAxisType.Series);
-            string resString2 = GetDataAxisText(DataAxisType.Categorical);
+            string categoricalText = GetDataAxisText(DataAxisType.Categorical);
 
-            if (resString2.Length > 0)
+            if (categoricalText.Length > 0)
             {
                 if (returnText.Length > 0)
                 {
                     returnText += " by ";
                 }
-                returnText += resString2;
+                returnText += categoricalText;
             }
 
             return returnText;
@@ -2892,7 +2891,7 @@ namespace TeldaTix
         private string GetMeasuresText()
 		{
 			CubeDataSchema cubeSchema = this.GetDataSchema();
-			if (cubeSchema == (CubeDataSchema)null) 
+			if (cubeSchema == null) 
 			{
 				return string.Empty;
 			}
@@ -2954,7 +2953,7 @@ namespace TeldaTix
 		/// </summary>
 		public void RevertToOriginalReport()
 		{
-			if (this.m_originalOlapReport != (OlapReport) null)
+			if (this.m_originalOlapReport != null)
 			{
 				// The flag stops ApplyOlapReport from pushing the current UI state into the report
 				// while its saved copy is being restored.
@@ -3099,8 +3098,8 @@ namespace TeldaTix
 
             // The declaration goes in before the fragment with ReportList is attached, so it stays
             // the first node of the document.
-            XmlDeclaration decl1 = root.CreateXmlDeclaration("1.0", null, null);
-            root.InsertBefore(decl1, root.DocumentElement);
+            XmlDeclaration declaration = root.CreateXmlDeclaration("1.0", null, null);
+            root.InsertBefore(declaration, root.DocumentElement);
 
             foreach (OlapReport report in this.OlapReports)
             {
@@ -3130,7 +3129,7 @@ namespace TeldaTix
 		/// </summary>
 		internal void ApplyOlapReport(OlapReport olapReport, bool initialSetQuery)
 		{
-			if (olapReport == (OlapReport)null)
+			if (olapReport == null)
 			{
 				throw new ArgumentNullException("OlapReport");
 			}
@@ -3142,7 +3141,7 @@ namespace TeldaTix
 			{
 				// if empty value of string -> set value to default value of Manager.CurrentCubeName
 				CubeInfoCollection info = this.GetCubesInfo();
-				if (info != (CubeInfoCollection) null && info.Count > 0 &&
+				if (info != null && info.Count > 0 &&
 					this.m_currentOlapReport.CubeName == info[0].Name) {
 					isCubeSame = true;
 				}
@@ -3176,7 +3175,7 @@ namespace TeldaTix
             }
 
 			// if initial axis descriptor empty after setting olap report to definite state - load it with proper
-			if (this.m_dataProvider != (IDataProvider) null)
+			if (this.m_dataProvider != null)
 			{
 				int i = 0;
 				foreach (AxisDescriptor ax in this.CurrentOlapReport.AxisDescriptors)
@@ -3194,7 +3193,7 @@ namespace TeldaTix
                 {
                     // if empty value of string -> set value to default value of Manager.CurrentCubeName
                     infos = this.GetCubesInfo();
-                    if (infos != (CubeInfoCollection) null && infos.Count > 0) {
+                    if (infos != null && infos.Count > 0) {
                         this.m_currentOlapReport.CubeName = infos[0].Name;
                     }
                 }
@@ -3247,7 +3246,7 @@ namespace TeldaTix
 		/// <returns>Flag that indicates that at current state it is posibble to enable multiple slicer selection or not</returns>
 		public bool IsMultipleSlicerMemberSelectionAllowed()
 		{
-			if (this.m_dataProvider != (IDataProvider) null
+			if (this.m_dataProvider != null
 				&& this.m_dataProvider.SupportsMultipleSlicerMemberSelection 
 				&& this.CubeBrowserSettings.AllowMultipleSlicerMemberSelection)
 			{
@@ -3278,7 +3277,7 @@ namespace TeldaTix
 			if (this.m_batchCount == 0)
 			{
 				this.m_schemaChangeOccurred = false;
-				this.m_oldOlapReportChanged = false;
+				this.m_currentCubeChanged = false;
 				this.m_currentOlapReportChanged = false;
 				this.m_olapReportsChanged = false;
 				this.m_dataAxisDimensionsCategoricalChanged = false;
@@ -3309,7 +3308,7 @@ namespace TeldaTix
 					// schema fetch themselves. If it is null, all deferred events are dropped.
 					CubeDataSchema schema = this.GetDataSchema(); // force loading endschema before update events
 
-					if (schema != (CubeDataSchema) null)
+					if (schema != null)
 					{
 						if (this.m_schemaChangeOccurred)
 						{
@@ -3319,8 +3318,7 @@ namespace TeldaTix
 						{
 							this.OnCurrentOlapReportChanged(this.m_currentOlapReport);
 						}
-						// m_oldOlapReportChanged is the deferred flag for CurrentCubeChanged.
-						if (this.m_oldOlapReportChanged)
+						if (this.m_currentCubeChanged)
 						{
 							this.OnCurrentCubeChanged();
 						}
@@ -3390,12 +3388,12 @@ namespace TeldaTix
 			// The schema cache and cube list are cleared, but the provider object is only
 			// released, not disposed.
 			this.m_dataSchemas.Clear();
-			if (this.m_cubeInfos != (CubeInfoCollection) null) 
+			if (this.m_cubeInfos != null) 
 			{
 				this.m_cubeInfos.Clear();
 			}
 			this.m_cellSet = null;
-			if (this.m_dataProvider != (IDataProvider) null) 
+			if (this.m_dataProvider != null) 
 			{
 				this.m_dataProvider = null;
 			}
@@ -3421,7 +3419,7 @@ namespace TeldaTix
 		{
 			// Cube information is fetched once and cached. A handled error leaves the cache null,
 			// so the next call tries again.
-			if (this.m_cubeInfos == (CubeInfoCollection) null)
+			if (this.m_cubeInfos == null)
 			{
 				this.StartingAccessStateOperation();
 				try
@@ -3542,7 +3540,7 @@ namespace TeldaTix
 			{
 				this.OnErrorDetected(exc);
 			}
-			return (CubeDataSchema) null;
+			return null;
 		}
 		
 		/// <summary>
@@ -3588,7 +3586,7 @@ namespace TeldaTix
 			{
 				this.OnErrorDetected(exc);
 			}
-			return (CubeDataSchema) null;
+			return null;
 		}
 		
 		/// <summary>
@@ -3622,17 +3620,17 @@ namespace TeldaTix
 						// merging below never change the stored report.
 						axisDescriptors.Add(this.CurrentOlapReport.AxisDescriptors[(int) DataAxisType.Categorical].Clone());
 						axisDescriptors.Add(this.CurrentOlapReport.AxisDescriptors[(int) DataAxisType.Series].Clone());
-						DimensionDescriptor seriesKPIDim = null;
-						DimensionDescriptor categoriesKPIDim = null;
+						DimensionDescriptor kpisDim = null;
+						DimensionDescriptor measuresDim = null;
 						AxisDescriptor haveKPIsAxisDescriptor = null;
 
 						foreach(AxisDescriptor axisDescriptor in axisDescriptors)
 						{
 							// The first of rows or columns holding either Kpis or Measures is
 							// taken as the axis where the two are reconciled.
-							seriesKPIDim = axisDescriptor.Dimensions.FindByName(OlapManager.KpisName);
-							categoriesKPIDim = axisDescriptor.Dimensions.FindByName(DataAttribute.MeasuresDimension);
-							if (categoriesKPIDim != (DimensionDescriptor)null || seriesKPIDim != (DimensionDescriptor)null)
+							kpisDim = axisDescriptor.Dimensions.FindByName(OlapManager.KpisName);
+							measuresDim = axisDescriptor.Dimensions.FindByName(DataAttribute.MeasuresDimension);
+							if (measuresDim != null || kpisDim != null)
 							{
 								haveKPIsAxisDescriptor = axisDescriptor;
 								break;
@@ -3640,23 +3638,23 @@ namespace TeldaTix
 						}
 
 						// Kpis alone is sent as the Measures dimension under that name.
-						if (((DimensionDescriptor) null != seriesKPIDim) && ((DimensionDescriptor) null == categoriesKPIDim))
+						if (kpisDim != null && measuresDim == null)
 						{
-							seriesKPIDim.DimensionName = DataAttribute.MeasuresDimension;
+							kpisDim.DimensionName = DataAttribute.MeasuresDimension;
 						}
-						else if (((DimensionDescriptor) null != categoriesKPIDim) && ((DimensionDescriptor) null != seriesKPIDim))
+						else if (measuresDim != null && kpisDim != null)
 						{
 							bool sameAxis = false;
 							// The descriptors are scanned in order. sameAxis is true only when
 							// Measures appears before Kpis on the axis.
 							foreach(DimensionDescriptor dimDesc in haveKPIsAxisDescriptor.Dimensions)
 							{
-								if (dimDesc == seriesKPIDim)
+								if (dimDesc == kpisDim)
 								{
 									break;
 								}
 
-								if (dimDesc == categoriesKPIDim)
+								if (dimDesc == measuresDim)
 								{
 									sameAxis = true;
 									break;
@@ -3668,21 +3666,21 @@ namespace TeldaTix
 							// order.
 							if (sameAxis) 
 							{
-								foreach(DimensionMemberDescriptor mbDesc in seriesKPIDim.Members)
+								foreach(DimensionMemberDescriptor mbDesc in kpisDim.Members)
 								{
-									categoriesKPIDim.Members.Add(mbDesc);
+									measuresDim.Members.Add(mbDesc);
 								}
 							}
 							else 
 							{
 								// add to kpi descriptor measures all other entries 
 								int i = 0;
-								foreach(DimensionMemberDescriptor mbDesc in seriesKPIDim.Members)
+								foreach(DimensionMemberDescriptor mbDesc in kpisDim.Members)
 								{
-									categoriesKPIDim.Members.Insert(i++, mbDesc);
+									measuresDim.Members.Insert(i++, mbDesc);
 								}
 							}
-							haveKPIsAxisDescriptor.Dimensions.Remove(seriesKPIDim);
+							haveKPIsAxisDescriptor.Dimensions.Remove(kpisDim);
 						}					
 
 						this.m_cellSet = this.m_dataProvider.ExecuteCellSet(this.CurrentOlapReport.CubeName, 
@@ -3726,11 +3724,11 @@ namespace TeldaTix
 
 		public CellSet GetCurrentData(bool reload)
 		{
-			if (this.m_cellSet == (CellSet) null || reload)
+			if (this.m_cellSet == null || reload)
 			{
-				if (this.CurrentOlapReport.AxisDescriptors[0].Dimensions.Count > 0 
-					|| this.CurrentOlapReport.AxisDescriptors[1].Dimensions.Count > 0
-					|| this.CurrentOlapReport.AxisDescriptors[2].Dimensions.Count > 0)
+				if (this.CurrentOlapReport.AxisDescriptors[(int)DataAxisType.Categorical].Dimensions.Count > 0 
+					|| this.CurrentOlapReport.AxisDescriptors[(int)DataAxisType.Series].Dimensions.Count > 0
+					|| this.CurrentOlapReport.AxisDescriptors[(int)DataAxisType.Slicer].Dimensions.Count > 0)
 				{ // only if some axis has some selected dimensions
 					this.LoadData();
 				}
@@ -3743,7 +3741,7 @@ namespace TeldaTix
         /// </summary>
         public Hierarchy GetDimensionDescriptorHierarchy(DimensionDescriptor dimensionDescriptor)
         {
-            Hierarchy hierarchyToRemove = null;
+            Hierarchy descriptorHierarchy = null;
 
             CubeDataSchema schema = this.GetDataSchema();
 
@@ -3758,7 +3756,7 @@ namespace TeldaTix
             {
                 if (dimensionDescriptor.LevelName.Length == 0)
                 {
-                    hierarchyToRemove = dimension.GetDefaultHierarchy();
+                    descriptorHierarchy = dimension.GetDefaultHierarchy();
                 }
                 else
                 {
@@ -3769,7 +3767,7 @@ namespace TeldaTix
                             if (level.UniqueName == dimensionDescriptor.LevelName ||
                                 level.Name == dimensionDescriptor.LevelName)
                             {
-                                hierarchyToRemove = hierarchy;
+                                descriptorHierarchy = hierarchy;
                                 break;
                             }
                         }
@@ -3777,7 +3775,7 @@ namespace TeldaTix
                 }
             }
 
-            return hierarchyToRemove;
+            return descriptorHierarchy;
         }
 
         #endregion
@@ -3820,7 +3818,7 @@ namespace TeldaTix
 		/// </summary>
 		private void ValidateDataProvider()
 		{
-			if (this.m_dataProvider == (IDataProvider) null)
+			if (this.m_dataProvider == null)
 			{
 				throw new InvalidOperationException("Please specify valid connection string and check the connection status. " +
 					"This process should generate new DataProvider that we will be interacting with. Empty cell set - check: 1. no axis descriptors are selected; 2.");
@@ -3897,15 +3895,15 @@ namespace TeldaTix
         private static string Join(List<string> tuple, string split)
         {
             string uniqueName = string.Empty;
-            foreach (string str10 in tuple)
+            foreach (string part in tuple)
             {
                 if (uniqueName.Length > 0)
                 {
-                    uniqueName = uniqueName + split + str10;
+                    uniqueName = uniqueName + split + part;
                 }
                 else
                 {
-                    uniqueName = str10;
+                    uniqueName = part;
                 }
             }
             return uniqueName;
@@ -3918,13 +3916,13 @@ namespace TeldaTix
             int index = this.CalculateCommonNumDead(memberList, dimensionDescriptor);
 
             int j = 0;
-            foreach (Member member1 in memberList)
+            foreach (Member member in memberList)
             {
                 bool alreadyPresent = false;
 
-                foreach (DimensionMemberDescriptor newTestDescriptor in dimensionDescriptor.Members)
+                foreach (DimensionMemberDescriptor existingDescriptor in dimensionDescriptor.Members)
                 {
-                    alreadyPresent = this.CheckMemberMatchingRule(member1, newTestDescriptor);
+                    alreadyPresent = this.CheckMemberMatchingRule(member, existingDescriptor);
                     if (alreadyPresent)
                     {
                         break;
@@ -3935,7 +3933,7 @@ namespace TeldaTix
                 {
                     // not present -> add to member descriptor collection
 
-                    DimensionMemberDescriptor newMemberDescriptor = new DimensionMemberDescriptor(member1.Name, member1.UniqueName);
+                    DimensionMemberDescriptor newMemberDescriptor = new DimensionMemberDescriptor(member.Name, member.UniqueName);
                     // j counts only inserted members. Members that are already present do not use
                     // up an insertion slot.
                     dimensionDescriptor.Members.Insert(index + j, newMemberDescriptor);
@@ -4077,7 +4075,7 @@ namespace TeldaTix
 			} 
 			else 
 			{
-				this.m_oldOlapReportChanged = true;
+				this.m_currentCubeChanged = true;
 			}
 		}
 		
@@ -4210,7 +4208,7 @@ namespace TeldaTix
 		public void UpdateCellSetFromDataProvider()
 		{
 			this.LoadCubesInfo(false);
-			if (this.m_dataProvider != (IDataProvider) null) 
+			if (this.m_dataProvider != null) 
 			{
 				// The cell set is taken from the provider, not from a return value. This lets a
 				// provider push results it fetched in the background.
@@ -4277,23 +4275,22 @@ namespace TeldaTix
 		{
 			get 
 			{
-				List<IToolbarClient> tollbarClients = new List<IToolbarClient>();
+				List<IToolbarClient> toolbarClients = new List<IToolbarClient>();
 				
-				ArrayList toolbarClients1 = this.m_toolbarClients;
-				foreach (object item in toolbarClients1)
+				foreach (object item in this.m_toolbarClients)
 				{
 					if (item is IToolbarClient)
 					{
-						tollbarClients.Add(item as IToolbarClient);
+						toolbarClients.Add(item as IToolbarClient);
 					}
 				}
 
 				// The manager itself is always last in the list, after the registered clients.
 				if (this != null)
 				{
-					tollbarClients.Add(this);
+					toolbarClients.Add(this);
 				}
-				return tollbarClients;
+				return toolbarClients;
 
 			}
 		}
@@ -4389,13 +4386,13 @@ namespace TeldaTix
 		{
 			AxisDescriptor axis = this.GetAxisDescriptor(axisType);
 			
-			string order1 = this.GetLocalizedItem(axis.SortingAndFiltering.SortOrder.ToString()).Text; 
-			string order2 = this.GetLocalizedItem(axisType.ToString()).Text; 
+			string orderText = this.GetLocalizedItem(axis.SortingAndFiltering.SortOrder.ToString()).Text; 
+			string axisText = this.GetLocalizedItem(axisType.ToString()).Text; 
 
 			string retStr = text;
 			if (retStr.IndexOf("{OrderText}") > -1) 
 			{
-                retStr = retStr.Replace("{OrderText}", order1);
+                retStr = retStr.Replace("{OrderText}", orderText);
 			}
 
 			if (retStr.IndexOf("{SortMeasure}") > -1) 
@@ -4405,7 +4402,7 @@ namespace TeldaTix
 
 			if (retStr.IndexOf("{DataText}") > -1) 
 			{
-				retStr = retStr.Replace("{DataText}", order2);
+				retStr = retStr.Replace("{DataText}", axisText);
 			}
 
 			return retStr;
