@@ -49,11 +49,11 @@ namespace TeldaTix
 		public OlapReport()
 		{
 			// Create all axis
-			this.axisDescriptors[0] = new Dundas.Olap.Data.AxisDescriptor();
+			this.axisDescriptors[(int)DataAxisType.Categorical] = new Dundas.Olap.Data.AxisDescriptor();
 			// Every slot is filled here so the axis getters, CopyFrom and CreateXmlNode can use
 			// the entries without null checks.
-			this.axisDescriptors[1] = new Dundas.Olap.Data.AxisDescriptor();
-			this.axisDescriptors[2] = new Dundas.Olap.Data.AxisDescriptor();
+			this.axisDescriptors[(int)DataAxisType.Series] = new Dundas.Olap.Data.AxisDescriptor();
+			this.axisDescriptors[(int)DataAxisType.Slicer] = new Dundas.Olap.Data.AxisDescriptor();
 		}
 
 		#region Public properties
@@ -393,16 +393,16 @@ namespace TeldaTix
 
             // Create xml document
             XmlDocument xmlDoc = new XmlDocument();
-            XmlDocumentFragment document = xmlDoc.CreateDocumentFragment();
+            XmlDocumentFragment fragment = xmlDoc.CreateDocumentFragment();
 
             // Create report node
             XmlNode reportNode = this.CreateXmlNode(xmlDoc);
 
             // Append report node
-            document.AppendChild(reportNode);
+            fragment.AppendChild(reportNode);
 
             // Save xml document
-            xmlDoc.AppendChild(document);
+            xmlDoc.AppendChild(fragment);
             xmlDoc.Save(stream);
         }
 
@@ -462,9 +462,9 @@ namespace TeldaTix
 
 			// The descriptors are reset before loading so that an axis missing from the XML comes
 			// back empty instead of keeping its old contents.
-			this.axisDescriptors[0] = new Data.AxisDescriptor();
-			this.axisDescriptors[1] = new Data.AxisDescriptor();
-			this.axisDescriptors[2] = new Data.AxisDescriptor();
+			this.axisDescriptors[(int)DataAxisType.Categorical] = new Data.AxisDescriptor();
+			this.axisDescriptors[(int)DataAxisType.Series] = new Data.AxisDescriptor();
+			this.axisDescriptors[(int)DataAxisType.Slicer] = new Data.AxisDescriptor();
 
 			// Load axis descriptors
 			XmlNode axesNode = GetNode( rootNode, "AxesDescriptors" );
@@ -646,16 +646,16 @@ namespace TeldaTix
 				XmlNode xmlPageStateBagParent = xmlDoc.CreateElement("PageStateBag");
 				foreach(DictionaryEntry pair in ControlStateBag)
 				{
-					XmlNode xmlET = xmlDoc.CreateElement("PageStateItem");
+					XmlNode xmlItem = xmlDoc.CreateElement("PageStateItem");
 					XmlAttribute nameAttrib = xmlDoc.CreateAttribute("Name");
 					nameAttrib.Value = pair.Key.ToString();
-					xmlET.Attributes.Append(nameAttrib);
+					xmlItem.Attributes.Append(nameAttrib);
 
 					// Create CDATA
 					XmlCDataSection cDataNode = xmlDoc.CreateCDataSection(pair.Value.ToString());
-					xmlET.AppendChild(cDataNode);
+					xmlItem.AppendChild(cDataNode);
 
-					xmlPageStateBagParent.AppendChild(xmlET);
+					xmlPageStateBagParent.AppendChild(xmlItem);
 				}
 				rootNode.AppendChild(xmlPageStateBagParent);
 			}

@@ -204,12 +204,12 @@ namespace TeldaTix
                 // or the embedded commands are not reflected in it.
                 if (_separatorCommands == null)
                 {
-                    List<OlapToolbarCommand> _toolbarCommandCollection = new List<OlapToolbarCommand>();
+                    List<OlapToolbarCommand> separators = new List<OlapToolbarCommand>();
                     foreach (ICommand basecommand in this.GetEmbededCommands())
                     {
                         if (basecommand is OlapToolbarCommand && basecommand.IsSeparator)
                         {
-                            _toolbarCommandCollection.Add((OlapToolbarCommand)basecommand);
+                            separators.Add((OlapToolbarCommand)basecommand);
                         }
                     }
 
@@ -218,10 +218,10 @@ namespace TeldaTix
                     {
                         if (basecommand is OlapToolbarCommand && basecommand.IsSeparator)
                         {
-                            _toolbarCommandCollection.Add((OlapToolbarCommand)basecommand);
+                            separators.Add((OlapToolbarCommand)basecommand);
                         }
                     }
-                    _separatorCommands = _toolbarCommandCollection.AsReadOnly();
+                    _separatorCommands = separators.AsReadOnly();
                 }
 
                 return _separatorCommands;
@@ -284,7 +284,7 @@ namespace TeldaTix
         {
             get
             {
-                List<ICommand> _Commands = new List<ICommand>();
+                List<ICommand> visibleCommands = new List<ICommand>();
                 //if we are allowed to show
                 if (this.ShowInToolbar)
                 {
@@ -300,25 +300,25 @@ namespace TeldaTix
                     foreach (ICommand basecommand in allCommands)
                     {
                         if (basecommand.IsVisible)
-                            _Commands.Add(basecommand);
+                            visibleCommands.Add(basecommand);
                     }
 
                     // The group separator is added only when at least one command is visible. Each
                     // read creates a new separator instance with this object as its parent.
-                    if (_Commands.Count > 0)
+                    if (visibleCommands.Count > 0)
                     {
                         if (this.SeparatorPlacement == ToolbarSeparatorPlacement.BeforeGroup)
                         {
-                            _Commands.Insert(0, new OlapToolbarCommand(this));
+                            visibleCommands.Insert(0, new OlapToolbarCommand(this));
                         }
                         else if (this.SeparatorPlacement == ToolbarSeparatorPlacement.AfterGroup)
                         {
-                            _Commands.Add(new OlapToolbarCommand(this));
+                            visibleCommands.Add(new OlapToolbarCommand(this));
                         }
                     }
                 }
                 // The caller gets a read-only snapshot that later reads do not update.
-                return _Commands.AsReadOnly();
+                return visibleCommands.AsReadOnly();
             }
         }
 
