@@ -971,7 +971,7 @@ namespace TeldaTix
 
                                 // Children already on the descriptor are removed, then inserted
                                 // again at the earliest position any of them held.
-                                // CalculateCommonNumDead finds that position.
+                                // RemoveMatchingDescriptors finds that position.
                                 this.MergeMemberCollectionWithDimensionDescriptorMembers(memberList, dimensionDescriptor);
 
                                 if (indexOfTupleMemberToReplace >= 0)
@@ -1789,11 +1789,11 @@ namespace TeldaTix
             this.LoadData();
         }
 
-        private int CalculateCommonNumDead(MemberCollection source, DimensionDescriptor target)
+        private int RemoveMatchingDescriptors(MemberCollection source, DimensionDescriptor target)
         {
             // int.MaxValue means no match has been found yet. It becomes 0 on return, so merging
             // then inserts at the start.
-            int commonNumDead = int.MaxValue;
+            int insertIndex = int.MaxValue;
 
             if (target.Members.Count > 0)
             {
@@ -1804,7 +1804,7 @@ namespace TeldaTix
                         DimensionMemberDescriptor memberDescriptor = target.Members[j];
                         if (this.CheckMemberMatchingRule(member, memberDescriptor))
                         {
-                            commonNumDead = Math.Min(commonNumDead, j);
+                            insertIndex = Math.Min(insertIndex, j);
                             // Matching descriptors are removed while the scan runs. The smallest
                             // index seen is where the merged block will be inserted again.
                             target.Members.RemoveAt(j);
@@ -1815,18 +1815,18 @@ namespace TeldaTix
                     {
                         // Loaded grandchildren are removed recursively too, so a collapse clears
                         // every visible level below the member.
-                        int childIndex = this.CalculateCommonNumDead(member.ChildMembers, target);
-                        commonNumDead = Math.Min(commonNumDead, childIndex);
+                        int childIndex = this.RemoveMatchingDescriptors(member.ChildMembers, target);
+                        insertIndex = Math.Min(insertIndex, childIndex);
                     }
                 }
             }
 
-            if (commonNumDead == int.MaxValue)
+            if (insertIndex == int.MaxValue)
             {
                 return 0;
             }
 
-            return commonNumDead;
+            return insertIndex;
         }
 
         private DimensionDescriptor JoinDimensionDescriptors(DimensionDescriptor dimensionDescriptor, DimensionDescriptor dimensionToReplace)
@@ -3913,7 +3913,7 @@ namespace TeldaTix
         {
             // Example: matched children at indexes 3 and 5 give index 3. After they are removed,
             // the children that are not already present are inserted at 3, 4, and so on.
-            int index = this.CalculateCommonNumDead(memberList, dimensionDescriptor);
+            int index = this.RemoveMatchingDescriptors(memberList, dimensionDescriptor);
 
             int j = 0;
             foreach (Member member in memberList)

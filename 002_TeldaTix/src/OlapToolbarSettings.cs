@@ -78,7 +78,7 @@ namespace TeldaTix
         /// -1 means no priority was set, and GroupPriority then returns GetDefaultOrderBase.
         /// </summary>
         int _groupPriority = -1;
-        ToolbarSeparatorPlacement _showSeparators;
+        ToolbarSeparatorPlacement _separatorPlacement;
 
         /// <summary>
         /// Order of the toolbar group.
@@ -131,13 +131,13 @@ namespace TeldaTix
         {
             get
             {
-                return this._showSeparators;
+                return this._separatorPlacement;
             }
             set
             {
-                if (this._showSeparators != value)
+                if (this._separatorPlacement != value)
                 {
-                    this._showSeparators = value;
+                    this._separatorPlacement = value;
                     this.Invalidate();
                 }
             }
