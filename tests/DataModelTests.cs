@@ -10,7 +10,7 @@ using Tuple = Dundas.Olap.Data.Tuple;
 namespace Tests
 {
 	/// <summary>
-	/// The data model rules of issue 2 that the jobs rest on, on schemas the provider builds.
+	/// The rules of the data model, on schemas the provider builds.
 	/// </summary>
 	public class DataModelTests
 	{

@@ -59,7 +59,6 @@ namespace Tests
 			return m.GetAxisDescriptor(axis).Dimensions.Cast<DimensionDescriptor>().Select(d => d.LevelName).ToArray();
 		}
 
-		// Job 1
 		[Fact]
 		public void Connect_ListsCubes_AndAnotherCubeResetsTheAxesWithEvents()
 		{
@@ -99,7 +98,6 @@ namespace Tests
 			Assert.Equal(open ? new[] { "Product" } : new string[0], Dims(m, Rows));
 		}
 
-		// Job 2
 		[Fact]
 		public void Schema_IsCachedPerCube_ReloadedAndShown()
 		{
@@ -132,7 +130,6 @@ namespace Tests
 			Assert.Same(m.GetDataSchema(), other.GetDataSchema());
 		}
 
-		// Job 3
 		[Fact]
 		public void FirstQuery_MeasureOnSeries_DefaultDimensionOnCategorical_SchemaMembers()
 		{
@@ -161,7 +158,6 @@ namespace Tests
 			Assert.Null(m.GetCurrentData());
 		}
 
-		// Job 4
 		[Fact]
 		public void Axes_AddSetRemovePivotAndNamedSet()
 		{
@@ -238,7 +234,6 @@ namespace Tests
 			Assert.Equal(events, raised);
 		}
 
-		// Job 5
 		[Fact]
 		public void Drill_MemberDownAndUp()
 		{
@@ -334,7 +329,6 @@ namespace Tests
 			Assert.Equal(expected, m.CanDrillDownMembers());
 		}
 
-		// Job 6
 		[Fact]
 		public void SortFilterTopBottom_ShapeTheRowsOfTheNextLoad()
 		{
@@ -371,7 +365,6 @@ namespace Tests
 			Assert.Same(before, m.GetCurrentData());
 		}
 
-		// Job 7
 		[Theory]
 		[InlineData("{GetMeasures}", "Revenue and Units Sold")]
 		[InlineData("{GetDataAxisText}", "Sales Region by Time in Product")]
@@ -431,7 +424,6 @@ namespace Tests
 			Assert.Contains(">= 1500", m.GetFilteringText());
 		}
 
-		// Job 8
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
@@ -555,7 +547,6 @@ namespace Tests
 			Assert.Equal(new[] { "Region", "Time" }, Dims(m, Rows));
 		}
 
-		// Job 9
 		[Fact]
 		public void Batch_HoldsEventsAndQueriesUntilTheOutermostEndUpdate()
 		{
@@ -603,7 +594,6 @@ namespace Tests
 			Assert.Equal(subscribe, seen is InvalidOperationException);
 		}
 
-		// Job 10
 		[Fact]
 		public void Paging_CutsTheAxes_AndAnAxisChangeGoesBackToTheFirstPage()
 		{
@@ -623,7 +613,6 @@ namespace Tests
 			Assert.Equal(new[] { "Units Sold/2005" }, Captions(m, Cols));
 		}
 
-		// Job 11
 		[Theory]
 		[InlineData(true, true, true)]
 		[InlineData(true, false, false)]

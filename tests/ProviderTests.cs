@@ -13,7 +13,7 @@ using Tuple = Dundas.Olap.Data.Tuple;
 namespace Tests
 {
 	/// <summary>
-	/// The jobs of issue 3 through AdomdDataProvider and MdxQueryBuilder on the sample catalog.
+	/// AdomdDataProvider and MdxQueryBuilder at work on the sample catalog.
 	/// Units by model (2004, 2005): Coupe 75 (33, 42), Sedan 46, Wagon 55 (38, 17), Pickup 49,
 	/// Van 84 (45, 39), Compact SUV 41, Large SUV 15 (0, 15); by category Cars 176, Trucks 133, SUVs 56.
 	/// </summary>

@@ -100,7 +100,6 @@ namespace Tests
 				null, args.Select(a => a is Control ? typeof(Control) : a.GetType()).ToArray(), null).Invoke(lm, args);
 		}
 
-		// Job 1
 		[Fact]
 		public void ToolbarCommandsShowAndExecuteAndToolbarControlIsOffered()
 		{
@@ -133,7 +132,6 @@ namespace Tests
 			Assert.Null(((IServiceProvider)m).GetService(typeof(IToolbarControl)));
 		}
 
-		// Job 2
 		[Fact]
 		public void ManagerStringsSaveAndEditedCopyRenamesCurrentReport()
 		{
@@ -151,7 +149,6 @@ namespace Tests
 			Assert.NotNull(m.OlapReports.FindByName("ReportB"));
 		}
 
-		// Job 3
 		[Fact]
 		public void KpiImagesAreAddedFoundAndDeleted()
 		{
@@ -167,7 +164,6 @@ namespace Tests
 			Assert.Equal("", m.GetKpiImage("Growth", "Arrows", -3));
 		}
 
-		// Job 4
 		[Fact]
 		public void DesignerLoaderLoadsWhenApplicationGoesIdle()
 		{
@@ -181,7 +177,6 @@ namespace Tests
 			Assert.Equal(1, raised);
 		}
 
-		// Job 5
 		[Theory]
 		[InlineData(NamedSetPlacement.InDimensionFolder, new[] { NamedSetPlacement.InDimensionFolder, NamedSetPlacement.InNamedSetsFolder }, NamedSetPlacement.InDimensionFolder | NamedSetPlacement.InNamedSetsFolder)]
 		[InlineData(NamedSetPlacement.InDimensionFolder | NamedSetPlacement.InNamedSetsFolder, new NamedSetPlacement[0], NamedSetPlacement.Hidden)]
